@@ -1,0 +1,30 @@
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+public class HeroActionTouchCellEnter : ActionBase
+{
+    private Vector2Int idx;
+
+    public HeroActionTouchCellEnter(Vector2Int cellIdx)
+    {
+        idx = cellIdx;
+    }
+
+    /// <summary>
+    /// Sliding onto a cell retargets the selected skill, or otherwise records the drag destination.
+    /// </summary>
+    public override ActionResult Perform()
+    {
+        if (Story.curStory.hero.SelectedSkill != null)
+        {
+            Cell room = Story.curStory.room.GetCell(idx);
+            Story.curStory.hero.SelectedSkill.target = room;
+            AudioManager.PlayEffect("music/UI_Props");
+            return ActionResult.SUCCESS;
+        }
+        // Read by HeroActionTouchCellUp as the drop cell.
+        Story.curStory.room.DragDstIdx = idx;
+        return ActionResult.SUCCESS;
+    }
+}

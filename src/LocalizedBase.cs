@@ -1,0 +1,26 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Base for localized components; subclasses override only the setter they support.
+/// </summary>
+public class LocalizedBase : MonoBehaviour
+{
+    public string languageId;
+
+    public virtual void SetText(string str)
+    {
+    }
+
+    public virtual void SetImage(Sprite sprite)
+    {
+    }
+
+    /// <summary>
+    /// Unregisters the whole id, which also affects other elements sharing it.
+    /// </summary>
+    private void OnDestroy()
+    {
+        Localization.Instance.UnRegister(languageId);
+    }
+}

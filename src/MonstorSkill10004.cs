@@ -1,0 +1,76 @@
+using System.Collections.Generic;
+using UnityEngine;
+using DG.Tweening;
+using UnityEngine.UI;
+
+public class MonstorSkill10004 : MonstorSkill
+{
+    public MonstorSkill10004(int id)
+        : base(id)
+    {
+
+    }
+
+    public override void Init()
+    {
+        base.Init();
+
+    }
+
+    /// <summary>
+    /// Flee. After an in-round, non-Tuxi physical attack, the monster moves to a random opened
+    /// empty cell.
+    /// </summary>
+    public override void OnAttackToEnd(Actor attackTo)
+    {
+        base.OnAttackToEnd(attackTo);
+
+        // 是否在回合内 触发伤害
+        if (!inRound)
+        {
+            return;
+        }
+        if (monstor.isTuxi)
+        {
+            return;
+        }
+        if (monstor.attackTempOnceType != DamageType.ePhysical)
+        {
+            return;
+        }
+        Room room = Story.curStory.room;
+        // 移动怪
+        Cell idx = Story.curStory.room.RandomCellWithOpened(Room.CellContentType.eNone);
+        if (idx == null)
+        {
+            return;
+        }
+
+        // The old cell is cleared before the move.
+        room.SetMonstor(monstor.cell, null);
+        Story.curStory.LockRound();
+        monstor.Move(monstor.cell, idx,0.5f,delegate
+        {
+            // 移动到新地点完成
+            List<Cell> nb9 = room.GetNBCells8(idx);
+            foreach (var item in nb9)
+            {
+                Skill s = room.GetSkill(item.idx);
+                if (s != null)
+                {
+                    // After landing, opened neighbour cells holding skill 30030 are used on this
+                    // monster.
+                    if (s.id == 30030)
+                    {
+                        if (item.isOpened)
+                        {
+                            s.OnUse(monstor);
+                        }
+                    }
+
+                }
+            }
+            Story.curStory.UnLockRound();
+        });
+    }
+}

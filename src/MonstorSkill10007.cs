@@ -1,0 +1,63 @@
+using Data;
+using DG.Tweening;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class MonstorSkill10007 : MonstorSkill
+{
+    private static VoidCallFunc ts;
+    private static TweenCallback tt;
+    public MonstorSkill10007(int id)
+        : base(id)
+    {
+    }
+
+    public override void Init()
+    {
+        base.Init();
+      
+    }
+
+    /// <summary>
+    /// After a Tuxi attack, the monster moves to a random hidden empty cell and fades out.
+    /// </summary>
+    public override void OnAttackToEnd(Actor attackTo)
+    {
+        base.OnAttackToEnd(attackTo);
+        // 偷袭攻击状态移动也是马上的
+        if (!monstor.isTuxi)
+        {
+            return;
+        }
+        Cell idx = Story.curStory.room.RandomCellWithNotOpened(Room.CellContentType.eNone);
+        if (idx == null)
+        {
+            return;
+        }
+        Room room = Story.curStory.room;
+
+
+        // Two locks are taken, one for the move and one for the fade, and each is released by its
+        // own callback.
+        Story.curStory.LockRound();
+        RawImage after = monstor.Move(monstor.cell, idx, 0.5f, delegate
+        {
+            Story.curStory.UnLockRound();
+        });
+        Story.curStory.LockRound();
+        after.DOFade(0, 0.2f).onComplete = delegate
+        {
+            Story.curStory.UnLockRound();
+        };
+        //自动赠送一个怪物
+        List<Cell> nb9 = room.GetNBCells8(idx);
+        foreach (var item in nb9)
+        {
+            if (item.isOpened)
+            {
+                item.monstorNum++;
+            }
+        }
+    }
+}

@@ -1,0 +1,13 @@
+using UnityEngine;
+
+/// <summary>
+/// Same gold pickup as 30001, with its own config.
+/// </summary>
+public class PropSkill30002 : PropSkill30001
+{
+    public PropSkill30002(int id) : base(id)
+    {
+        isActive = true;
+    }
+
+}
