@@ -334,7 +334,7 @@ public class Hero : Actor
     }
     private void OnLevelUp()
     {
-        ObserverHelper<Hero>.SendMessage(MessageMonitorType.HeroLevelUp, this);
+        ObserverHelper<Hero>.SendMessage(MessageMonitorType.HeroLevelUp, this, new MessageArgs<Hero>(this));
     }
     //技能获取
     public int GetSkillIdx(Skill skill)
@@ -693,7 +693,7 @@ public class Hero : Actor
         RemoveAllBuff();
         AddBlood(hpRestore, null);
         Story.curStory.StepAdd = stepRestore;
-        App.Instance.pageGame.OnStepAdd();
+        App.Instance.pageGame.OnStepAdd(null);
         if (tempDefence < defenceRestore)
         {
             tempDefence = defenceRestore;

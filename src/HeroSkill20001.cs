@@ -50,7 +50,7 @@ public class HeroSkill20001 : HeroSkill
                 EffectBase effect = OnCustomEffect(0, idx.position);
                 effect.onComplete = delegate
                 {
-                    Story.curStory.room.OpenCellWithNotAutoChangeDoor(idx, transport: true);
+                    Story.curStory.room.OpenCellWithNotAutoChangeDoor(idx, checkTransport: true);
                     CommonUtil.PlayOpenCellEffect(idx.position);
                 };
             }

@@ -67,7 +67,7 @@ public class HeroSkill20002 : HeroSkill
                 // for it. Transport opens strike at once.
                 OpenTime = 0.5f;
             }
-            room.OpenCell(target,transport:true);
+            room.OpenCell(target,checkTransport: true);
             CommonUtil.PlayOpenCellEffect(target.position);
         }
 

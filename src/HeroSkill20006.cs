@@ -27,7 +27,7 @@ public class HeroSkill20006 : HeroSkill
         {
             return;
         }
-        if (attackTo.attackTempOnceType == DamageType.ePhysical)
+        if (attackTo.attackTempOnceType == AttackType.ePhysical)
         {
             if (CommonUtil.IsRandomHit(config.param[0]))
             {

@@ -63,7 +63,7 @@ public class HeroSkill20008 : HeroSkill
                 {
                     OpenTime = 0.5f;
                 }
-                room.OpenCell(item,transport:true);
+                room.OpenCell(item,checkTransport: true);
                 CommonUtil.PlayOpenCellEffect(item.position);
             }
 

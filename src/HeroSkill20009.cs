@@ -58,7 +58,7 @@ public class HeroSkill20009 : HeroSkill
                 OpenTime = 0.5f;
             }
             // 趁其不备  会自动开门
-            Story.curStory.room.OpenCell(target, transport: true);
+            Story.curStory.room.OpenCell(target, checkTransport: true);
             CommonUtil.PlayOpenCellEffect(target.position);
         }
 

@@ -53,7 +53,7 @@ public class HeroSkill20010 : HeroSkill
         if (!target.isOpened)
         {
             // 趁其不备  会自动开门
-            Story.curStory.room.OpenCell(target, transport: true);
+            Story.curStory.room.OpenCell(target, checkTransport: true);
             CommonUtil.PlayOpenCellEffect(target.position);
         }
 

@@ -50,7 +50,7 @@ public class HeroSkill20011 : HeroSkill
         base.OnUse(actor);
         if (!target.isOpened)
         {
-            Story.curStory.room.OpenCell(target, transport: true);
+            Story.curStory.room.OpenCell(target, checkTransport: true);
             CommonUtil.PlayOpenCellEffect(target.position);
         }
 

@@ -64,7 +64,7 @@ public class HeroSkill20013 : HeroSkill
         TimerUtil.SetTimeOut(0.5f, delegate (float dt)
         {
             Story.curStory.UnLockRound();
-            room.OpenCell(targ,transport: true);
+            room.OpenCell(targ,checkTransport: true);
             CommonUtil.PlayOpenCellEffect(targ.position);
             Monstor(targ);
         });

@@ -27,7 +27,7 @@ public class HeroSkill20015 : HeroSkill
     public override void OnAttackToBegin(Actor attackTo)
     {
         base.OnAttackToBegin(attackTo);
-        if (attackTo.attackTempOnceType == DamageType.ePhysical && canBuff)
+        if (attackTo.attackTempOnceType == AttackType.ePhysical && canBuff)
         {
             Monstor m = attackTo as Monstor;
             // Uses custom effect 1, not 0.
@@ -38,7 +38,7 @@ public class HeroSkill20015 : HeroSkill
     public override void OnAttackToEnd(Actor attackTo)
     {
         base.OnAttackToEnd(attackTo);
-        if (attackTo.attackTempOnceType == DamageType.ePhysical && canBuff)
+        if (attackTo.attackTempOnceType == AttackType.ePhysical && canBuff)
         {
             // Disarms in the end hook, so the buff lands once, after the hit.
             canBuff = false;

@@ -59,7 +59,7 @@ public class HeroSkill20017 : HeroSkill
                 // transport.
                 OpenTime = 0.5f;
             }
-            Story.curStory.room.OpenCell(target, transport: true);
+            Story.curStory.room.OpenCell(target, checkTransport: true);
             CommonUtil.PlayOpenCellEffect(target.position);
         }
 

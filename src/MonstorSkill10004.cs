@@ -34,7 +34,7 @@ public class MonstorSkill10004 : MonstorSkill
         {
             return;
         }
-        if (monstor.attackTempOnceType != DamageType.ePhysical)
+        if (monstor.attackTempOnceType != AttackType.ePhysical)
         {
             return;
         }

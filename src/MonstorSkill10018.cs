@@ -18,7 +18,7 @@ public class MonstorSkill10018 : MonstorSkill
     public override void OnDie(Actor from)
     {
         base.OnDie(from);
-        if (monstor.attackTempOnceType == ActorAttackType.ePhysical)
+        if (monstor.attackTempOnceType == AttackType.ePhysical)
         {
             //怪物近战攻击才会中毒
             from.AddBuff(config.param[0]);

@@ -54,7 +54,7 @@ public class MonstorSkill10020 : MonstorSkill
         var dstCell = Story.curStory.room.GetSkillCell(30023);
         var from = monstor.cell.position;
         var to = dstCell.position;
-        viewCell.PlayMonstorAttack();
+        viewCell.PlayMonstorAttack(delegate { });
         var eft = OnCustomEffect(0, from);
         var rotRoot = eft.transform.GetChild(0);
         // The projectile is rotated from straight up towards the target; its flight time grows

@@ -111,7 +111,7 @@ public class PageHero : Page {
     {
         base.OnOpen();
         UpdateUI();
-        App.Instance.commonPanel.FadeIn();
+        App.Instance.commonPanel.FadeIn(1.0f);
     }
 
     /// <summary>

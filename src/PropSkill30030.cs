@@ -45,7 +45,7 @@ public class PropSkill30030 : PropSkill
                     }
                     else
                     {
-                        actor.OnDie();
+                        actor.OnDie(null);
                     }
                 }
                 cell.skill = null;
