@@ -37,8 +37,9 @@ static class Program
     static void Run(string line)
     {
         var w = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-        if (w.Length == 0 || w[0].StartsWith("#")) return;
+        if (w.Length == 0) return;
         Console.WriteLine("> " + line);
+        if (w[0].StartsWith("#")) return;
         try
         {
             switch (w[0])

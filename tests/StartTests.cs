@@ -5,7 +5,7 @@ public class StartTests
     [Fact]
     public void TitlePageOpens()
     {
-        string output = new HostRun().Send("show");
-        Assert.Contains("PageStart: [startBtn]", output);
+        using var game = new Game();
+        Assert.Contains("PageStart: [startBtn]", game.Do("show"));
     }
 }

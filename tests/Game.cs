@@ -1,0 +1,77 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+
+/// <summary>
+/// The start program run as a user runs it, with its own folder of stored values and a fixed
+/// seed: commands are typed on its input and what it prints comes back. Disposing it ends its
+/// input, so it stores its values and exits; a new Game on the same Prefs is a restart.
+/// </summary>
+public sealed class Game : IDisposable
+{
+    public readonly string Prefs;
+    readonly Process process;
+    int marks;
+
+    public Game(int seed = 1, string prefs = null)
+    {
+        Prefs = prefs ?? Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+        var start = new ProcessStartInfo("dotnet", $"Host.dll --seed {seed} --prefs {Prefs}")
+        {
+            WorkingDirectory = AppContext.BaseDirectory,
+            RedirectStandardInput = true,
+            RedirectStandardOutput = true,
+        };
+        start.Environment["LANG"] = "en_US.UTF-8";
+        process = Process.Start(start);
+    }
+
+    /// <summary>Types the commands and returns what they printed.</summary>
+    public string Do(params string[] commands)
+    {
+        string mark = "# done " + ++marks;
+        foreach (var command in commands.Append(mark)) process.StandardInput.WriteLine(command);
+        var lines = new List<string>();
+        string line;
+        while ((line = process.StandardOutput.ReadLine()) != null && line != "> " + mark) lines.Add(line);
+        return string.Join("\n", lines);
+    }
+
+    /// <summary>The board as `show` prints it, by (x, y).</summary>
+    public Dictionary<(int x, int y), string> Board()
+    {
+        var cells = new Dictionary<(int, int), string>();
+        foreach (var row in Do("show").Split('\n').Where(l => l.StartsWith("row ")))
+        {
+            int y = row[4] - '0';
+            var tokens = row.Substring(7).Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            for (int x = 0; x < tokens.Length; x++) cells[(x, y)] = tokens[x];
+        }
+        return cells;
+    }
+
+    /// <summary>The value shown as name=value on the page's line of `show`.</summary>
+    public string Shown(string page, string name)
+    {
+        string line = Do("show").Split('\n').FirstOrDefault(l => l.StartsWith(page + ": "));
+        string item = line?.Split(' ').FirstOrDefault(i => i.StartsWith(name + "="));
+        return item?.Substring(name.Length + 1);
+    }
+
+    /// <summary>From the title to the first room of a new run with hero 1001, its board closed.</summary>
+    public void StartRun()
+    {
+        Do("wait 1", "click PageStart.startBtn", "click PageHero.startBtn", "wait 4", "click PageUserGuid.Close", "click PageMonstorInfo.OnTouch");
+        var empty = Board().First(c => c.Value == "_").Key;
+        Do($"tap {empty.x} {empty.y}", "wait 4");
+    }
+
+    public void Dispose()
+    {
+        process.StandardInput.Close();
+        process.StandardOutput.ReadToEnd();
+        process.WaitForExit();
+    }
+}
