@@ -246,7 +246,7 @@ static class Program
         {
             Console.WriteLine("tip: " + effect.GetComponentInChildren<Text>().text);
         }
-        var music = GameObject.Find("music")?.GetComponent<AudioSource>();
+        var music = GameObject.Find("BGM")?.GetComponent<AudioSource>();
         Console.WriteLine("music: " + (music != null && music.isPlaying ? music.clip.name : "none"));
         if (app.touchMask.activeSelf) Console.WriteLine("touch disabled");
         if (!app.pageScene.IsOpen) return;

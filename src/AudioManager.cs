@@ -31,7 +31,7 @@ public static class AudioManager
     {
         if (music == null)
         {
-            music = NewSource("music", path);
+            music = NewSource("BGM", path);
         }
         music.clip = Resources.Load<AudioClip>(path);
         music.loop = loop;
