@@ -126,6 +126,7 @@ public class App : MonoBehaviour
             return;
         }
         Story.ReStory();
+        Story.curStory.dontSave = false;
         BeginStory();
     }
 

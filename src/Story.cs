@@ -92,6 +92,8 @@ public class Story
     
     public void Save()
     {
+        // A one-time run of a locked hero is not saved, so it cannot be continued.
+        if (dontSave) return;
         DataModel.Instance.SaveStory();
     }
 
