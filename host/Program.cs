@@ -104,8 +104,8 @@ static class Program
 
     /// <summary>
     /// A Button or Toggle field of the page (an element n of an array field, the Button of child n
-    /// of a Transform field), else the page's
-    /// public method, as the scene's button wired to it calls it.
+    /// of a Transform field), else the page's public method, as the scene's button wired to it
+    /// calls it.
     /// </summary>
     static void Click(string pageName, string member, int? n)
     {

@@ -256,7 +256,7 @@ static class Scene
         }
         page.items = Many<RawImage>("item", 3, page.transform);
         Label(page, "title", "ui_heroes");
-        Fill(page);
+        Fill(page, new Dictionary<string, string> { ["unlockPriceText"] = "unlockBtn", ["oncePriceText"] = "startOnceBtn" });
     }
 
     static void BuildGameShop(PageGameShop shop)
