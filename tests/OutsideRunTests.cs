@@ -75,7 +75,7 @@ public class OutsideRunTests
         using var game = new Game();
         string shown = game.Do("wait 1", "click PageStart.startBtn", "click PageHero.heroRoot 1", "click PageHero.unlockBtn", "show");
         Assert.Contains("tip: Not enough revive coins.", shown);
-        Assert.Contains("revive=30 unlockPriceText=50 oncePriceText=10 [startOnceBtn] [unlockBtn]", PageLine(shown, "PageHero"));
+        Assert.Contains("revive=30 [unlockBtn] unlockPriceText=50 [startOnceBtn] oncePriceText=10", PageLine(shown, "PageHero"));
         string run = PageLine(game.Do("click PageHero.startOnceBtn", "wait 4", "show"), "PageGame");
         Assert.Contains("reivie=20", run);
         Assert.Contains("bloodText=40/40", run);
