@@ -1,0 +1,158 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+[Collection("Game state")]
+public class ComponentTests
+{
+    public ComponentTests()
+    {
+        GameState.Load();
+    }
+
+    static void Frames(int n)
+    {
+        for (int i = 0; i < n; i++) PlayerLoop.RunFrame();
+    }
+
+    static T Add<T>(GameObject parent, string name) where T : Component, new()
+    {
+        var go = new GameObject(name);
+        go.transform.SetParent(parent.transform);
+        return go.AddComponent<T>();
+    }
+
+    [Fact]
+    public void RollNumberTextRollsUpAndBackOverFrames()
+    {
+        var text = new GameObject("roll").AddComponent<Text>();
+        var roll = text.gameObject.AddComponent<RollNumberText>();
+        var steps = new List<(int pm, bool done, string shown)>();
+        roll.StartRoll(25, 1.25f, 10, false, (pm, done) => steps.Add((pm, done, text.text)));
+        Assert.Equal("0", text.text);
+        Frames(25);
+        Assert.Equal(3, steps.Count);
+        Frames(50);
+        Assert.Equal("25", text.text);
+        Assert.Equal(new[] { 2, 5, 7, 10, 12, 15, 17, 20, 22, 25 }, steps.Select(s => s.pm));
+        Assert.Equal(steps.Select(s => s.pm.ToString()), steps.Select(s => s.shown));
+        Assert.Equal(new[] { true }, steps.Where(s => s.done).Select(s => s.done));
+        Assert.False(roll.enabled);
+
+        steps.Clear();
+        roll.StartRoll(100, 1.25f, 10, true, (pm, done) => steps.Add((pm, done, text.text)));
+        Assert.Equal("100", text.text);
+        Frames(75);
+        Assert.Equal("0", text.text);
+        Assert.Equal(Enumerable.Range(1, 10).Select(i => -10 * i), steps.Select(s => s.pm));
+        Assert.Equal(Enumerable.Range(1, 10).Select(i => (100 - 10 * i).ToString()), steps.Select(s => s.shown));
+        Assert.True(steps.Last().done);
+        text.gameObject.SetActive(false);
+    }
+
+    [Fact]
+    public void TextureAnimatorPlaysFramesAndRaisesFinish()
+    {
+        var image = new GameObject("anim").AddComponent<RawImage>();
+        var anim = image.gameObject.AddComponent<TextureAnimator>();
+        anim.Frames = Enumerable.Range(0, 3).Select(i => Resources.Load<Texture>("frame" + i)).ToArray();
+        anim.Framerate = 8;
+        anim.Loop = false;
+        int finished = 0;
+        anim.FinishEvent += () => finished++;
+        var shown = new List<string>();
+        for (int i = 0; i < 40; i++)
+        {
+            PlayerLoop.RunFrame();
+            if (image.texture != null && shown.LastOrDefault() != image.texture.name) shown.Add(image.texture.name);
+        }
+        Assert.Equal(new[] { "frame1", "frame2" }, shown);
+        Assert.Equal(1, finished);
+        Assert.False(anim.enabled);
+
+        anim.Loop = true;
+        anim.Stop();
+        anim.Play();
+        shown.Clear();
+        for (int i = 0; i < 38; i++)
+        {
+            PlayerLoop.RunFrame();
+            if (shown.LastOrDefault() != image.texture.name) shown.Add(image.texture.name);
+        }
+        Assert.Equal(new[] { "frame1", "frame2", "frame0", "frame1", "frame2", "frame0" }, shown);
+        Assert.Equal(3, finished);
+        Assert.True(anim.enabled);
+        image.gameObject.SetActive(false);
+    }
+
+    [Fact]
+    public void LocalizedComponentsFollowLanguage()
+    {
+        Localization.Instance.Language = Localization.LanguageType.English;
+        var root = new GameObject("localized");
+        root.SetActive(false);
+        var ui = Add<Text>(root, "ui");
+        ui.gameObject.AddComponent<LocalizedTextUI>().languageId = "ui_start";
+        var mesh = Add<TextMesh>(root, "mesh");
+        mesh.gameObject.AddComponent<LocalizedText3D>().languageId = "ui_new";
+        var unknown = Add<Text>(root, "unknown");
+        unknown.gameObject.AddComponent<LocalizedTextUI>().languageId = "no_such_id";
+        var hidden = Add<Text>(root, "hidden");
+        hidden.gameObject.AddComponent<LocalizedTextUI>().languageId = "ui_continue";
+        var image = Add<Image>(root, "image");
+        image.sprite = Resources.Load<Sprite>("flag");
+        image.gameObject.AddComponent<LocalizedImage>().languageId = "ui_start";
+        root.SetActive(true);
+        Assert.Equal(("Start", "New Game", "no_such_id", "Continue"), (ui.text, mesh.text, unknown.text, hidden.text));
+        try
+        {
+            hidden.gameObject.SetActive(false);
+            Localization.Instance.Language = Localization.LanguageType.Chinese;
+            Frames(2);
+            Assert.Equal(("开始", "新游戏", "no_such_id", "Continue"), (ui.text, mesh.text, unknown.text, hidden.text));
+            hidden.gameObject.SetActive(true);
+            Assert.Equal("继续", hidden.text);
+            Assert.Equal("flag", image.sprite.name);
+        }
+        finally
+        {
+            Localization.Instance.Language = Localization.LanguageType.English;
+            root.SetActive(false);
+        }
+    }
+
+    [Fact]
+    public void DebugLogKeepsTrimmedRecordOnlyWhileEnabled()
+    {
+        var log = new GameObject("debug").AddComponent<DebugLog>();
+        Assert.Same(log, DebugLog.Instance);
+        var record = typeof(DebugLog).GetField("logText", BindingFlags.Instance | BindingFlags.NonPublic);
+        var console = Console.Out;
+        var printed = new StringWriter();
+        Console.SetOut(printed);
+        try
+        {
+            for (int i = 0; i < 2000; i++) DebugLog.Instance.Log("line " + i.ToString("D5"));
+            string kept = (string)record.GetValue(log);
+            Assert.InRange(kept.Length, 16382 - 10, 16382);
+            Assert.StartsWith("line 00511\n", kept);
+            Assert.EndsWith("line 01999\n", kept);
+            Assert.Contains("log: line 00000", printed.ToString());
+
+            log.UIEnabled = false;
+            DebugLog.Instance.Log("hidden");
+            Assert.Equal(kept, record.GetValue(log));
+            Assert.DoesNotContain("hidden", printed.ToString());
+        }
+        finally
+        {
+            Console.SetOut(console);
+            log.gameObject.SetActive(false);
+        }
+    }
+}
