@@ -20,13 +20,6 @@ public class ComponentTests
         for (int i = 0; i < n; i++) PlayerLoop.RunFrame();
     }
 
-    static T Add<T>(GameObject parent, string name) where T : Component, new()
-    {
-        var go = new GameObject(name);
-        go.transform.SetParent(parent.transform);
-        return go.AddComponent<T>();
-    }
-
     [Fact]
     public void RollNumberTextRollsUpAndBackOverFrames()
     {
@@ -88,42 +81,6 @@ public class ComponentTests
         Assert.Equal(3, finished);
         Assert.True(anim.enabled);
         image.gameObject.SetActive(false);
-    }
-
-    [Fact]
-    public void LocalizedComponentsFollowLanguage()
-    {
-        Localization.Instance.Language = Localization.LanguageType.English;
-        var root = new GameObject("localized");
-        root.SetActive(false);
-        var ui = Add<Text>(root, "ui");
-        ui.gameObject.AddComponent<LocalizedTextUI>().languageId = "ui_start";
-        var mesh = Add<TextMesh>(root, "mesh");
-        mesh.gameObject.AddComponent<LocalizedText3D>().languageId = "ui_new";
-        var unknown = Add<Text>(root, "unknown");
-        unknown.gameObject.AddComponent<LocalizedTextUI>().languageId = "no_such_id";
-        var hidden = Add<Text>(root, "hidden");
-        hidden.gameObject.AddComponent<LocalizedTextUI>().languageId = "ui_continue";
-        var image = Add<Image>(root, "image");
-        image.sprite = Resources.Load<Sprite>("flag");
-        image.gameObject.AddComponent<LocalizedImage>().languageId = "ui_start";
-        root.SetActive(true);
-        Assert.Equal(("Start", "New Game", "no_such_id", "Continue"), (ui.text, mesh.text, unknown.text, hidden.text));
-        try
-        {
-            hidden.gameObject.SetActive(false);
-            Localization.Instance.Language = Localization.LanguageType.Chinese;
-            Frames(2);
-            Assert.Equal(("开始", "新游戏", "no_such_id", "Continue"), (ui.text, mesh.text, unknown.text, hidden.text));
-            hidden.gameObject.SetActive(true);
-            Assert.Equal("继续", hidden.text);
-            Assert.Equal("flag", image.sprite.name);
-        }
-        finally
-        {
-            Localization.Instance.Language = Localization.LanguageType.English;
-            root.SetActive(false);
-        }
     }
 
     [Fact]

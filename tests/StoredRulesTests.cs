@@ -140,6 +140,7 @@ public class StoredRulesTests
             Assert.Equal("Start", text.text);
             Assert.Equal("Back", text3D.text);
             Assert.Equal("Heroes", hiddenText.text);
+            Assert.Equal("no_such_id", Localization.Instance.GetText("no_such_id"));
 
             Localization.Instance.Language = Localization.LanguageType.Chinese;
             Assert.Equal("开始", text.text);
