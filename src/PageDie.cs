@@ -370,9 +370,11 @@ public class PageDie : Page
         dstLevel = level;
         levelUp = dstLevel - srcLevel;
          Hero  hero = Story.curStory.hero;
-        // Result is saved before the animation plays, so closing early still keeps the gain.
+        // Result and the revive-coin reward are saved before the animation plays, so closing
+        // early still keeps the gain.
         DataModel.Instance.SetHeroLevel(hero.id,dstLevel);
         DataModel.Instance.SetHeroExp(hero.id,dstExp);
+        DataModel.Instance.reviveCoin += reward;
 
         run = true;
         expAudio.Stop();
