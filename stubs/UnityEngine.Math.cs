@@ -24,8 +24,6 @@ namespace UnityEngine
         }
 
         public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
-        public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y, 0); }
-        public override string ToString() { return string.Format("({0:F1}, {1:F1})", x, y); }
     }
 
     public struct Vector3
@@ -65,7 +63,6 @@ namespace UnityEngine
         public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
         public static Vector3 operator *(Vector3 a, float d) { return new Vector3(a.x * d, a.y * d, a.z * d); }
         public static Vector3 operator /(Vector3 a, float d) { return new Vector3(a.x / d, a.y / d, a.z / d); }
-        public override string ToString() { return string.Format("({0:F1}, {1:F1}, {2:F1})", x, y, z); }
     }
 
     public struct Vector2Int
@@ -84,7 +81,6 @@ namespace UnityEngine
         public override bool Equals(object other) { return other is Vector2Int v && v == this; }
         public override int GetHashCode() { return x * 73856093 ^ y; }
         public static implicit operator Vector2(Vector2Int v) { return new Vector2(v.x, v.y); }
-        public override string ToString() { return string.Format("({0}, {1})", x, y); }
     }
 
     public struct Quaternion
