@@ -134,8 +134,8 @@ public class Story
         App.Instance.DisableTouch();
         room.OnNextRoom();
         int tid = -1;
-        // Polls every 0.1 s until no action or round is in progress, then removes itself; tid is
-        // captured by the lambda so it must be declared before the call.
+        // Polls every 0.1 s (repeat -1) until no action or round is in progress, then removes
+        // itself; tid is captured by the lambda so it must be declared before the call.
         tid = TimerUtil.SetTimeOut(0.1f, (dt) =>
         {
             if (curStory.IsActioning) return;
@@ -155,7 +155,7 @@ public class Story
                 depth++;
                 room.RoomBegin();
             });
-        });
+        }, -1);
     }
 
     /// <summary>
