@@ -104,8 +104,8 @@ static class Program
 
     /// <summary>
     /// A Button or Toggle field of the page (an element n of an array field, the Button of child n
-    /// of a Transform field), else the page's public method, as the scene's button wired to it
-    /// calls it.
+    /// of a Transform field, the Button on a GameObject field), else the page's public method, as
+    /// the scene's button wired to it calls it.
     /// </summary>
     static void Click(string pageName, string member, int? n)
     {
@@ -119,6 +119,7 @@ static class Program
         object value = page.GetType().GetField(member, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.GetValue(page);
         if (value is Array array && n.HasValue) value = array.GetValue(n.Value);
         if (value is Transform parent && n.HasValue) value = parent.GetChild(n.Value).GetComponent<Button>();
+        if (value is GameObject go && go.GetComponent<Button>() != null) value = go.GetComponent<Button>();
         if (value is Component c && !c.gameObject.activeInHierarchy)
         {
             Console.WriteLine("(" + member + " is hidden)");

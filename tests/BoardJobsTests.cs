@@ -80,7 +80,7 @@ public class BoardJobsTests
             if (shown.Contains("\nPageDie:"))
             {
                 Assert.True(revives-- > 0 && shown.Contains("[btn_revive]"), "the hero died");
-                g.Do("click PageDie.OnReviveClick", "wait 2");
+                g.Do("click PageDie.btn_revive", "wait 2");
                 continue;
             }
             if (Popups(g, shown)) continue;

@@ -190,7 +190,7 @@ public class ShopLevelDieTests
         game.StartRun();
         string shown = Play(game, Dead);
         Assert.Contains("[btn_revive] revivePrice=10/30", shown);
-        shown = game.Do("click PageDie.OnReviveClick", "show");
+        shown = game.Do("click PageDie.btn_revive", "show");
         Assert.DoesNotContain("PageDie:", shown);
         Assert.Contains("reivie=20", shown);
         Assert.Contains("bloodText=10/50", shown);
@@ -220,9 +220,9 @@ public class ShopLevelDieTests
         game.Do($"tap {shop.x} {shop.y}", "wait 0.5", "click PageGameShop.OnSelected 5", "click PageGameShop.OnBuy");
 
         Assert.Contains("[btn_revive] revivePrice=10/27", Play(game, Dead));
-        Assert.Contains("reivie=17", game.Do("click PageDie.OnReviveClick", "wait 1.5", "show"));
+        Assert.Contains("reivie=17", game.Do("click PageDie.btn_revive", "wait 1.5", "show"));
         Assert.Contains("[btn_revive_ads]", Play(game, Dead));
-        string shown = game.Do("click PageDie.OnReviveClick", "wait 1.5", "show");
+        string shown = game.Do("click PageDie.btn_revive_ads", "wait 1.5", "show");
         Assert.Contains("ads: reward video finished", shown);
         Assert.DoesNotContain("PageDie:", shown);
         Assert.Contains("reivie=17", shown);
@@ -263,7 +263,7 @@ public class ShopLevelDieTests
         var game = new Game(1, NewPrefs("hero_lv_1001 24", "hero_exp_1001 640"));
         game.StartRun();
         Play(game, Dead);
-        game.Do("click PageDie.OnReviveClick");
+        game.Do("click PageDie.btn_revive");
         Play(game, Dead);
         string shown = game.Do("click PageDie.OnNotReviveClick", "wait 8", "show");
         Assert.Contains("heroDstLevel=25 lvFrom=24 lvTo=25", shown);
