@@ -61,6 +61,23 @@ public class App : MonoBehaviour
     /// </summary>
     IEnumerator Start()
     {
+        ReadConfigs();
+        pageGame.canvasScaler = canvasScaler;
+        StartCoroutine(pageScene.IPreInit());
+        StartCoroutine(pageHero.IPreInit());
+        while (!pageScene.IsPreInitFinished || !pageHero.IsPreInitFinished)
+        {
+            yield return null;
+        }
+        pageScene.Close(true);
+        pageStart.Open();
+    }
+
+    /// <summary>
+    /// Each table is read once: a second read finds its ids taken and throws.
+    /// </summary>
+    public static void ReadConfigs()
+    {
         LanguageConfig.ReadConfig();
         HeroConfig.ReadConfig();
         MonstorConfig.ReadConfig();
@@ -74,16 +91,6 @@ public class App : MonoBehaviour
         SkillSlotPriceConfig.ReadConfig();
         ReviveConfig.ReadConfig();
         HeroShopConfig.ReadConfig();
-
-        pageGame.canvasScaler = canvasScaler;
-        StartCoroutine(pageScene.IPreInit());
-        StartCoroutine(pageHero.IPreInit());
-        while (!pageScene.IsPreInitFinished || !pageHero.IsPreInitFinished)
-        {
-            yield return null;
-        }
-        pageScene.Close(true);
-        pageStart.Open();
     }
 
     void Update()

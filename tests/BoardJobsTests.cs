@@ -6,33 +6,16 @@ using Xunit;
 /// <summary>The board jobs (J12-J21) run from the start as a player runs them.</summary>
 public class BoardJobsTests
 {
-    static Dictionary<(int x, int y), string> Parse(string shown)
-    {
-        var cells = new Dictionary<(int, int), string>();
-        foreach (var row in shown.Split('\n').Where(l => l.StartsWith("row ")))
-        {
-            var tokens = row.Substring(7).Split(' ', StringSplitOptions.RemoveEmptyEntries);
-            for (int x = 0; x < tokens.Length; x++) cells[(x, row[4] - '0')] = tokens[x];
-        }
-        return cells;
-    }
-
-    static string Value(string shown, string page, string name)
-    {
-        string line = shown.Split('\n').FirstOrDefault(l => l.StartsWith(page + ": "));
-        return line?.Split(' ').FirstOrDefault(i => i.StartsWith(name + "="))?.Substring(name.Length + 1);
-    }
-
     static List<(int x, int y)> Find(Dictionary<(int x, int y), string> board, Func<string, bool> match)
     {
         return board.Where(c => match(c.Value)).Select(c => c.Key).OrderBy(c => c.y).ThenBy(c => c.x).ToList();
     }
 
-    static int Hp(string shown) => int.Parse(Value(shown, "PageGame", "bloodText").Split('/')[0]);
+    static int Hp(string shown) => int.Parse(Game.Value(shown, "PageGame", "bloodText").Split('/')[0]);
 
-    static int Gold(string shown) => int.Parse(Value(shown, "PageGame", "gold"));
+    static int Gold(string shown) => int.Parse(Game.Value(shown, "PageGame", "gold"));
 
-    static int Exp(string shown) => int.Parse(Value(shown, "PageGame", "expText").Split('/')[0]);
+    static int Exp(string shown) => int.Parse(Game.Value(shown, "PageGame", "expText").Split('/')[0]);
 
     /// <summary>Closes an info page, takes the attack level-up (else the first); true if one was open.</summary>
     static bool Popups(Game g, string shown)
@@ -57,7 +40,7 @@ public class BoardJobsTests
         {
             string shown = g.Do("show");
             if (Popups(g, shown)) continue;
-            var board = Parse(shown);
+            var board = Game.Cells(shown);
             var closed = Find(board, v => v == "+");
             if (until(board) || closed.Count == 0 || taps-- == 0) return board;
             Tap(g, closed[0]);
@@ -85,13 +68,13 @@ public class BoardJobsTests
             }
             if (Popups(g, shown)) continue;
             if (stop(shown)) return shown;
-            var b = Parse(shown);
-            if (Value(shown, "PageGame", "desc") != null)
+            var b = Game.Cells(shown);
+            if (Game.Value(shown, "PageGame", "desc") != null)
             {
                 Tap(g, Find(b, v => v == "_")[0], "wait 4");
                 continue;
             }
-            int hp = Hp(shown), top = int.Parse(Value(shown, "PageGame", "bloodText").Split('/')[1]);
+            int hp = Hp(shown), top = int.Parse(Game.Value(shown, "PageGame", "bloodText").Split('/')[1]);
             List<(int x, int y)> Of(params string[] ids) => Find(b, v => ids.Any(id => v.Split('(')[0] == "skill_" + id));
             var heals = Of(Heals);
             var boss = Find(b, v => v.StartsWith("monster_1056"));
@@ -134,13 +117,13 @@ public class BoardJobsTests
 
         Tap(g, Find(preview, v => v == "_")[0], "wait 0.1");
         var board = g.Board();
-        while (!board.Values.Any(v => v == "#")) board = Parse(g.Do("wait 0.1", "show"));
+        while (!board.Values.Any(v => v == "#")) board = Game.Cells(g.Do("wait 0.1", "show"));
         Assert.All(Find(board, v => v == "#"), c => Assert.True(Math.Sqrt((c.x - 3) * (c.x - 3) + (c.y - 3.5) * (c.y - 3.5)) >= 4));
         string shown = g.Do("wait 4", "show");
-        var open = Find(Parse(shown), v => v[0] != '#' && v[0] != '+');
+        var open = Find(Game.Cells(shown), v => v[0] != '#' && v[0] != '+');
         Assert.Contains(open.Count, new[] { 4, 6 });
         Assert.Equal(open.Count, (open.Max(c => c.x) - open.Min(c => c.x) + 1) * (open.Max(c => c.y) - open.Min(c => c.y) + 1));
-        Assert.Contains(open, c => Parse(shown)[c] == "skill_30025");
+        Assert.Contains(open, c => Game.Cells(shown)[c] == "skill_30025");
         Assert.DoesNotContain("touch disabled", shown);
     }
 
@@ -152,15 +135,15 @@ public class BoardJobsTests
         var before = g.Board();
         var cell = Find(before, v => v == "+")[0];
         string shown = Tap(g, cell) + g.Do("show");
-        var after = Parse(shown);
+        var after = Game.Cells(shown);
         Assert.Matches("^(_|[1-8])$", after[cell]);
-        Assert.Equal("119", Value(shown, "PageGame", "stepLeft"));
-        Assert.Equal("1/10", Value(shown, "PageGame", "expText"));
+        Assert.Equal("119", Game.Value(shown, "PageGame", "stepLeft"));
+        Assert.Equal("1/10", Game.Value(shown, "PageGame", "expText"));
         Assert.Contains(Find(before, v => v == "#"), c => after[c] == "+");
 
         shown = Tap(g, Find(after, v => v == "#")[0], "wait 0.5") + g.Do("show");
         Assert.Contains("tip: This cell cannot be opened yet.", shown);
-        Assert.Equal("119", Value(shown, "PageGame", "stepLeft"));
+        Assert.Equal("119", Game.Value(shown, "PageGame", "stepLeft"));
     }
 
     [Fact]
@@ -188,13 +171,13 @@ public class BoardJobsTests
         string miss = Tap(g, cell) + g.Do("show");
         Assert.Contains("Miss", miss);
         Assert.True(Hp(miss) < Hp(shown), "the monster strikes back");
-        Assert.StartsWith("monster_", Parse(miss)[cell]);
+        Assert.StartsWith("monster_", Game.Cells(miss)[cell]);
 
         string kill = Tap(g, cell) + g.Do("show");
-        Assert.StartsWith("skill_", Parse(kill)[cell]);
+        Assert.StartsWith("skill_", Game.Cells(kill)[cell]);
         Assert.Equal(Hp(miss), Hp(kill));
         Assert.True(Exp(kill) > Exp(miss), "the kill gives exp");
-        Assert.Equal(int.Parse(Value(miss, "PageGame", "stepLeft")) - 1, int.Parse(Value(kill, "PageGame", "stepLeft")));
+        Assert.Equal(int.Parse(Game.Value(miss, "PageGame", "stepLeft")) - 1, int.Parse(Game.Value(kill, "PageGame", "stepLeft")));
     }
 
     [Fact]
@@ -210,10 +193,10 @@ public class BoardJobsTests
             var heals = Find(board, v => v == "skill_30006");
             after = Tap(g, heals[0]) + g.Do("show");
             Assert.Equal(Math.Min(50, Hp(before) + 10), Hp(after));
-            Assert.Equal("_", Parse(after)[heals[0]]);
+            Assert.Equal("_", Game.Cells(after)[heals[0]]);
             after = Tap(g, heals[1], "wait 0.5") + g.Do("show");
             Assert.Contains("tip: Your HP is already full.", after);
-            Assert.Equal("skill_30006", Parse(after)[heals[1]]);
+            Assert.Equal("skill_30006", Game.Cells(after)[heals[1]]);
         }
         using (var g = new Game(3))
         {
@@ -223,13 +206,13 @@ public class BoardJobsTests
             string after = Tap(g, Find(board, v => v == "skill_30008(2/2)")[0]) + Tap(g, Find(board, v => v == "skill_30026")[0]) + g.Do("show");
             Assert.Equal(Exp(before) + 3, Exp(after));
             Assert.Contains("skill_30008(1/2)", after);
-            Assert.Equal(int.Parse(Value(before, "PageGame", "stepLeft")) + 10, int.Parse(Value(after, "PageGame", "stepLeft")));
+            Assert.Equal(int.Parse(Game.Value(before, "PageGame", "stepLeft")) + 10, int.Parse(Game.Value(after, "PageGame", "stepLeft")));
 
             before = Play(g, s => s.Contains("skill_30011") && !s.Contains(" desc="));
-            var shield = Find(Parse(before), v => v == "skill_30011")[0];
+            var shield = Find(Game.Cells(before), v => v == "skill_30011")[0];
             after = Tap(g, shield, "wait 0.5") + g.Do("show");
-            Assert.Equal(int.Parse(Value(before, "PageGame", "defend")) + 3, int.Parse(Value(after, "PageGame", "defend")));
-            Assert.Equal("cd5", Parse(after)[shield]);
+            Assert.Equal(int.Parse(Game.Value(before, "PageGame", "defend")) + 3, int.Parse(Game.Value(after, "PageGame", "defend")));
+            Assert.Equal("cd5", Game.Cells(after)[shield]);
             Assert.Contains("tip: This skill is cooling down.", Tap(g, shield, "wait 0.5") + g.Do("show"));
         }
     }
@@ -245,20 +228,20 @@ public class BoardJobsTests
         g.Do($"tap {map.x} {map.y}", $"tap {map.x} {map.y}");
         string before = g.Do("show");
         string after = Tap(g, closed[0]) + g.Do("show");
-        Assert.Equal(int.Parse(Value(before, "PageGame", "stepLeft")) - 1, int.Parse(Value(after, "PageGame", "stepLeft")));
-        Assert.Equal("skill_30010", Parse(after)[map]);
+        Assert.Equal(int.Parse(Game.Value(before, "PageGame", "stepLeft")) - 1, int.Parse(Game.Value(after, "PageGame", "stepLeft")));
+        Assert.Equal("skill_30010", Game.Cells(after)[map]);
 
         g.Do($"tap {map.x} {map.y}", $"down {closed[1].x} {closed[1].y}", $"up {closed[1].x} {closed[1].y}", "wait 2");
         before = after;
         after = g.Do("show");
-        Assert.Equal("_", Parse(after)[map]);
-        Assert.DoesNotContain("+", Parse(after)[closed[1]]);
-        Assert.Equal(Value(before, "PageGame", "stepLeft"), Value(after, "PageGame", "stepLeft"));
+        Assert.Equal("_", Game.Cells(after)[map]);
+        Assert.DoesNotContain("+", Game.Cells(after)[closed[1]]);
+        Assert.Equal(Game.Value(before, "PageGame", "stepLeft"), Game.Value(after, "PageGame", "stepLeft"));
 
-        var monster = Find(Parse(after), v => v.StartsWith("monster_"))[0];
+        var monster = Find(Game.Cells(after), v => v.StartsWith("monster_"))[0];
         after = g.Do("slot 1", $"tap {monster.x} {monster.y}", "wait 2", "show");
-        Assert.DoesNotContain("monster_", Parse(after)[monster]);
-        Assert.Equal("4", Value(after, "PageGame", "cdText"));
+        Assert.DoesNotContain("monster_", Game.Cells(after)[monster]);
+        Assert.Equal("4", Game.Value(after, "PageGame", "cdText"));
     }
 
     [Fact]
@@ -267,8 +250,8 @@ public class BoardJobsTests
         using var g = new Game(1);
         g.StartRun();
         string shown = g.Do("slot 0", "wait 1", "show");
-        Assert.Equal("6", Value(shown, "PageGame", "cdText"));
-        Assert.Equal("119", Value(shown, "PageGame", "stepLeft"));
+        Assert.Equal("6", Game.Value(shown, "PageGame", "cdText"));
+        Assert.Equal("119", Game.Value(shown, "PageGame", "stepLeft"));
         Explore(g, b => false, 2);
         Assert.Equal("4", g.Shown("PageGame", "cdText"));
         Assert.Contains("tip: This skill is cooling down.", g.Do("slot 0", "show"));
@@ -279,17 +262,17 @@ public class BoardJobsTests
     static string Drag(Game g, (int x, int y) from, (int x, int y) to) =>
         g.Do($"down {from.x} {from.y}", "wait 0.4", $"drag {to.x} {to.y}", $"up {to.x} {to.y}", "wait 3", "show");
 
-    static string ClearRoom(Game g) => Play(g, s => Find(Parse(s), v => v[0] == '+' || v.StartsWith("monster_")).Count == 0);
+    static string ClearRoom(Game g) => Play(g, s => Find(Game.Cells(s), v => v[0] == '+' || v.StartsWith("monster_")).Count == 0);
 
     [Fact]
     public void DragAKeyOnTheChestASkillIntoASlotAndAnItemToAnEmptyCell()
     {
         using var g = new Game(15);
         g.StartRun();
-        var board = Parse(ClearRoom(g));
+        var board = Game.Cells(ClearRoom(g));
         var chest = Find(board, v => v == "skill_30022")[0];
         var key = Find(board, v => v == "skill_30013").Last();
-        board = Parse(Drag(g, key, chest));
+        board = Game.Cells(Drag(g, key, chest));
         Assert.Equal("_", board[key]);
         Assert.Equal("skill_20004", board[chest]);
 
@@ -298,11 +281,11 @@ public class BoardJobsTests
         g.Do($"down {chest.x} {chest.y}", "wait 0.4", $"drag {next.x} {next.y}", "slot 2 enter", "slot 2 up", "wait 1");
         Assert.Equal("_", g.Board()[chest]);
         string after = g.Do("slot 2", "wait 1", "show");
-        Assert.Equal("6", Value(after, "PageGame", "cdText"));
-        Assert.Equal(int.Parse(Value(before, "PageGame", "defend")) + 3, int.Parse(Value(after, "PageGame", "defend")));
+        Assert.Equal("6", Game.Value(after, "PageGame", "cdText"));
+        Assert.Equal(int.Parse(Game.Value(before, "PageGame", "defend")) + 3, int.Parse(Game.Value(after, "PageGame", "defend")));
 
         var item = Find(board, v => v == "skill_30016")[0];
-        board = Parse(Drag(g, item, chest));
+        board = Game.Cells(Drag(g, item, chest));
         Assert.Equal("skill_30016", board[chest]);
         Assert.Equal("_", board[item]);
     }
@@ -312,15 +295,15 @@ public class BoardJobsTests
     {
         using var g = new Game(1);
         g.StartRun();
-        var board = Parse(ClearRoom(g));
+        var board = Game.Cells(ClearRoom(g));
         var door = Find(board, v => v == "skill_30024")[0];
-        board = Parse(Drag(g, Find(board, v => v == "skill_30013")[0], door));
+        board = Game.Cells(Drag(g, Find(board, v => v == "skill_30013")[0], door));
         Assert.Equal("skill_30023", board[door]);
         string before = g.Do("show");
         string after = Tap(g, door, "wait 8") + g.Do("show");
-        Assert.Equal("2", Value(after, "PageGame", "roomIdx"));
-        Assert.Equal(int.Parse(Value(before, "PageGame", "stepLeft")) + int.Parse(Value(before, "PageGame", "stepAppend")), int.Parse(Value(after, "PageGame", "stepLeft")));
-        Assert.DoesNotContain(Parse(after).Values, v => v[0] == '#' || v[0] == '+');
+        Assert.Equal("2", Game.Value(after, "PageGame", "roomIdx"));
+        Assert.Equal(int.Parse(Game.Value(before, "PageGame", "stepLeft")) + int.Parse(Game.Value(before, "PageGame", "stepAppend")), int.Parse(Game.Value(after, "PageGame", "stepLeft")));
+        Assert.DoesNotContain(Game.Cells(after).Values, v => v[0] == '#' || v[0] == '+');
     }
 
     [Fact]
@@ -353,15 +336,15 @@ public class BoardJobsTests
             g.StartRun();
             string shown = Play(g, s =>
             {
-                if (Value(s, "PageGame", "stepLeft") == "0") return true;
-                Assert.DoesNotContain(Parse(s).Values, v => v.StartsWith("monster_1056"));
+                if (Game.Value(s, "PageGame", "stepLeft") == "0") return true;
+                Assert.DoesNotContain(Game.Cells(s).Values, v => v.StartsWith("monster_1056"));
                 return false;
             });
-            Assert.Contains(Parse(shown).Values, v => v.StartsWith("monster_1056"));
+            Assert.Contains(Game.Cells(shown).Values, v => v.StartsWith("monster_1056"));
 
-            shown = Play(g, s => Parse(s).Values.Contains("skill_30058"));
-            string after = Tap(g, Find(Parse(shown), v => v == "skill_30058")[0]) + g.Do("show");
-            Assert.Equal(int.Parse(Value(shown, "PageGame", "reivie")) + 1, int.Parse(Value(after, "PageGame", "reivie")));
+            shown = Play(g, s => Game.Cells(s).Values.Contains("skill_30058"));
+            string after = Tap(g, Find(Game.Cells(shown), v => v == "skill_30058")[0]) + g.Do("show");
+            Assert.Equal(int.Parse(Game.Value(shown, "PageGame", "reivie")) + 1, int.Parse(Game.Value(after, "PageGame", "reivie")));
         }
     }
 
@@ -372,9 +355,9 @@ public class BoardJobsTests
         {
             using var g = new Game(2);
             g.StartRun();
-            string shown = Play(g, s => Parse(s).Values.Contains("skill_30023") && Parse(s).Values.Any(v => v.StartsWith("monster_1022")));
-            string after = Tap(g, Find(Parse(shown), v => v == "skill_30023")[0], "wait 10") + g.Do("show");
-            Assert.Equal(int.Parse(Value(shown, "PageGame", "roomIdx")) + 1, int.Parse(Value(after, "PageGame", "roomIdx")));
+            string shown = Play(g, s => Game.Cells(s).Values.Contains("skill_30023") && Game.Cells(s).Values.Any(v => v.StartsWith("monster_1022")));
+            string after = Tap(g, Find(Game.Cells(shown), v => v == "skill_30023")[0], "wait 10") + g.Do("show");
+            Assert.Equal(int.Parse(Game.Value(shown, "PageGame", "roomIdx")) + 1, int.Parse(Game.Value(after, "PageGame", "roomIdx")));
             Assert.DoesNotContain("touch disabled", after);
         }
     }

@@ -17,7 +17,7 @@ public sealed class Game : IDisposable
 
     public Game(int seed = 1, string prefs = null)
     {
-        Prefs = prefs ?? Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+        Prefs = prefs ?? NewPrefs();
         var start = new ProcessStartInfo("dotnet", $"Host.dll --seed {seed} --prefs {Prefs}")
         {
             WorkingDirectory = AppContext.BaseDirectory,
@@ -39,26 +39,42 @@ public sealed class Game : IDisposable
         return string.Join("\n", lines);
     }
 
-    /// <summary>The board as `show` prints it, by (x, y).</summary>
-    public Dictionary<(int x, int y), string> Board()
+    /// <summary>The board as `show` printed it, by (x, y).</summary>
+    public static Dictionary<(int x, int y), string> Cells(string shown)
     {
         var cells = new Dictionary<(int, int), string>();
-        foreach (var row in Do("show").Split('\n').Where(l => l.StartsWith("row ")))
+        foreach (var row in shown.Split('\n').Where(l => l.StartsWith("row ")))
         {
-            int y = row[4] - '0';
             var tokens = row.Substring(7).Split(' ', StringSplitOptions.RemoveEmptyEntries);
-            for (int x = 0; x < tokens.Length; x++) cells[(x, y)] = tokens[x];
+            for (int x = 0; x < tokens.Length; x++) cells[(x, row[4] - '0')] = tokens[x];
         }
         return cells;
     }
 
-    /// <summary>The value shown as name=value on the page's line of `show`.</summary>
-    public string Shown(string page, string name)
+    /// <summary>The page's line of what `show` printed, or "".</summary>
+    public static string Line(string shown, string page)
     {
-        string line = Do("show").Split('\n').FirstOrDefault(l => l.StartsWith(page + ": "));
-        string item = line?.Split(' ').FirstOrDefault(i => i.StartsWith(name + "="));
-        return item?.Substring(name.Length + 1);
+        return shown.Split('\n').FirstOrDefault(l => l.StartsWith(page + ": ")) ?? "";
     }
+
+    /// <summary>The value shown as name=value on the page's line, or null.</summary>
+    public static string Value(string shown, string page, string name)
+    {
+        return Line(shown, page).Split(' ').FirstOrDefault(i => i.StartsWith(name + "="))?.Substring(name.Length + 1);
+    }
+
+    /// <summary>A new folder of stored values holding the given "key value" pairs.</summary>
+    public static string NewPrefs(params string[] values)
+    {
+        string prefs = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(prefs);
+        File.WriteAllLines(Path.Combine(prefs, "playerprefs.txt"), values.Select(v => v.Replace(' ', '\t')));
+        return prefs;
+    }
+
+    public Dictionary<(int x, int y), string> Board() => Cells(Do("show"));
+
+    public string Shown(string page, string name) => Value(Do("show"), page, name);
 
     /// <summary>From the title to the first room of a new run with hero 1001, its board closed.</summary>
     public void StartRun()

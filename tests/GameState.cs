@@ -18,17 +18,6 @@ public class GameState
         if (loaded) return;
         loaded = true;
         PlayerPrefs.Folder = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
-        LanguageConfig.ReadConfig();
-        HeroConfig.ReadConfig();
-        MonstorConfig.ReadConfig();
-        SkillConfig.ReadConfig();
-        BuffConfig.ReadConfig();
-        RoomConfig.ReadConfig();
-        RoomDepthExpConfig.ReadConfig();
-        LevelUpConfig.ReadConfig();
-        HeroExpConfig.ReadConfig();
-        GameInShopConfig.ReadConfig();
-        SkillSlotPriceConfig.ReadConfig();
-        ReviveConfig.ReadConfig();
+        App.ReadConfigs();
     }
 }

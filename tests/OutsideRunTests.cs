@@ -4,36 +4,18 @@ using Xunit;
 
 public class OutsideRunTests
 {
-    static string PageLine(string shown, string page)
-    {
-        return shown.Split('\n').FirstOrDefault(l => l.StartsWith(page + ": ")) ?? "";
-    }
-
-    static void SetPrefs(string prefs, params (string key, string value)[] values)
-    {
-        string file = Path.Combine(prefs, "playerprefs.txt");
-        var lines = File.Exists(file) ? File.ReadAllLines(file).ToList() : new System.Collections.Generic.List<string>();
-        foreach (var (key, value) in values)
-        {
-            lines.RemoveAll(l => l.StartsWith(key + "\t"));
-            lines.Add(key + "\t" + value);
-        }
-        Directory.CreateDirectory(prefs);
-        File.WriteAllLines(file, lines);
-    }
-
     [Fact]
     public void TitleOffersStartThenNewAndContinue()
     {
         using var game = new Game();
-        string title = PageLine(game.Do("wait 1", "show"), "PageStart");
+        string title = Game.Line(game.Do("wait 1", "show"), "PageStart");
         Assert.Contains("[startBtn]", title);
         Assert.DoesNotContain("[startContinue]", title);
         Assert.Contains("PageShop: revive=30", game.Do("click PageStart.OpenShop", "show"));
         Assert.Contains("PageSetting: music:on", game.Do("click PageShop.Close", "click PageStart.OnBtnSettingClick", "show"));
         game.Do("click PageSetting.Close");
         game.StartRun();
-        title = PageLine(game.Do("click PageGame.OpenSettingList", "click PageSetting.Back", "show"), "PageStart");
+        title = Game.Line(game.Do("click PageGame.OpenSettingList", "click PageSetting.Back", "show"), "PageStart");
         Assert.Contains("[startNew] startNewText=New Game [startContinue]", title);
         Assert.DoesNotContain("[startBtn]", title);
         Assert.Contains("PageHero:", game.Do("click PageStart.startNew", "show"));
@@ -42,13 +24,12 @@ public class OutsideRunTests
     [Fact]
     public void HeroPageShowsStoredLevelAndStartsRun()
     {
-        string prefs = Path.Combine(Path.GetTempPath(), "game-test-" + System.Guid.NewGuid().ToString("N"));
-        SetPrefs(prefs, ("hero_lv_1001", "5"), ("hero_exp_1001", "60"));
+        string prefs = Game.NewPrefs("hero_lv_1001 5", "hero_exp_1001 60");
         using var game = new Game(1, prefs);
-        string hero = PageLine(game.Do("wait 1", "click PageStart.startBtn", "show"), "PageHero");
+        string hero = Game.Line(game.Do("wait 1", "click PageStart.startBtn", "show"), "PageHero");
         Assert.Contains("[hero0] name=Wanderer lv=5 expval=60/175", hero);
         Assert.Contains("[startBtn]", hero);
-        string run = PageLine(game.Do("click PageHero.startBtn", "wait 4", "show"), "PageGame");
+        string run = Game.Line(game.Do("click PageHero.startBtn", "wait 4", "show"), "PageGame");
         Assert.Contains("roomIdx=1 stepLeft=120 bloodText=50/50", run);
         Assert.Equal(56, game.Board().Count);
     }
@@ -62,9 +43,9 @@ public class OutsideRunTests
             prefs = game.Prefs;
             game.StartRun();
         }
-        SetPrefs(prefs, ("Depth", "3"), ("StepVal", "77"), ("gameGold", "42"));
+        File.AppendAllLines(Path.Combine(prefs, "playerprefs.txt"), new[] { "Depth\t3", "StepVal\t77", "gameGold\t42" });
         using var again = new Game(2, prefs);
-        string run = PageLine(again.Do("wait 1", "click PageStart.startContinue", "wait 4", "show"), "PageGame");
+        string run = Game.Line(again.Do("wait 1", "click PageStart.startContinue", "wait 4", "show"), "PageGame");
         Assert.Contains("roomIdx=3 stepLeft=77 bloodText=50/50", run);
         Assert.Contains("gold=42", run);
     }
@@ -75,11 +56,11 @@ public class OutsideRunTests
         using var game = new Game();
         string shown = game.Do("wait 1", "click PageStart.startBtn", "click PageHero.heroRoot 1", "click PageHero.unlockBtn", "show");
         Assert.Contains("tip: Not enough revive coins.", shown);
-        Assert.Contains("revive=30 [unlockBtn] unlockPriceText=50 [startOnceBtn] oncePriceText=10", PageLine(shown, "PageHero"));
-        string run = PageLine(game.Do("click PageHero.startOnceBtn", "wait 4", "show"), "PageGame");
+        Assert.Contains("revive=30 [unlockBtn] unlockPriceText=50 [startOnceBtn] oncePriceText=10", Game.Line(shown, "PageHero"));
+        string run = Game.Line(game.Do("click PageHero.startOnceBtn", "wait 4", "show"), "PageGame");
         Assert.Contains("reivie=20", run);
         Assert.Contains("bloodText=40/40", run);
-        string title = PageLine(game.Do("click PageGame.OpenSettingList", "click PageSetting.Back", "show"), "PageStart");
+        string title = Game.Line(game.Do("click PageGame.OpenSettingList", "click PageSetting.Back", "show"), "PageStart");
         Assert.Contains("[startBtn]", title);
         Assert.DoesNotContain("[startContinue]", title);
     }
@@ -95,14 +76,14 @@ public class OutsideRunTests
             game.Do("click PageShop.Close");
             game.StartRun();
             game.Do("click PageGame.OpenSettingList", "click PageSetting.Back", "click PageStart.startNew", "click PageHero.ShowAds", "wait 2");
-            Assert.Contains("revive=50", PageLine(game.Do("show"), "PageHero"));
-            string hero = PageLine(game.Do("click PageHero.heroRoot 1", "click PageHero.unlockBtn", "show"), "PageHero");
+            Assert.Contains("revive=50", Game.Line(game.Do("show"), "PageHero"));
+            string hero = Game.Line(game.Do("click PageHero.heroRoot 1", "click PageHero.unlockBtn", "show"), "PageHero");
             Assert.Contains("revive=0 ", hero);
             Assert.Contains("[startBtn] desc=Strikes from afar", hero);
         }
         using var again = new Game(1, prefs);
-        Assert.Contains("[startContinue]", PageLine(again.Do("wait 1", "show"), "PageStart"));
-        string after = PageLine(again.Do("click PageStart.startNew", "click PageHero.heroRoot 1", "show"), "PageHero");
+        Assert.Contains("[startContinue]", Game.Line(again.Do("wait 1", "show"), "PageStart"));
+        string after = Game.Line(again.Do("click PageStart.startNew", "click PageHero.heroRoot 1", "show"), "PageHero");
         Assert.Contains("revive=0 ", after);
         Assert.Contains("[startBtn] desc=Strikes from afar", after);
     }
@@ -141,13 +122,13 @@ public class OutsideRunTests
         using var game = new Game();
         game.StartRun();
         string title = game.Do("click PageGame.OpenSettingList", "click PageSetting.Back", "show");
-        Assert.Contains("[startContinue]", PageLine(title, "PageStart"));
+        Assert.Contains("[startContinue]", Game.Line(title, "PageStart"));
         Assert.DoesNotContain("PageGame:", title);
         Assert.DoesNotContain("row 0", title);
         game.Do("click PageStart.startContinue", "wait 4");
         string hero = game.Do("click PageGame.OpenSettingList", "click PageSetting.Escape", "show");
         Assert.Contains("PageHero:", hero);
         Assert.DoesNotContain("PageGame:", hero);
-        Assert.Contains("[startBtn]", PageLine(game.Do("click PageHero.Back", "show"), "PageStart"));
+        Assert.Contains("[startBtn]", Game.Line(game.Do("click PageHero.Back", "show"), "PageStart"));
     }
 }

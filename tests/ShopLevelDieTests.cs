@@ -7,22 +7,6 @@ using Xunit;
 
 public class ShopLevelDieTests
 {
-    static Dictionary<(int x, int y), string> Cells(string shown)
-    {
-        var cells = new Dictionary<(int x, int y), string>();
-        foreach (var row in shown.Split('\n').Where(l => l.StartsWith("row ")))
-        {
-            var tokens = row.Substring(7).Split(' ', StringSplitOptions.RemoveEmptyEntries);
-            for (int x = 0; x < tokens.Length; x++) cells[(x, row[4] - '0')] = tokens[x];
-        }
-        return cells;
-    }
-
-    static string Line(string shown, string page)
-    {
-        return shown.Split('\n').FirstOrDefault(l => l.StartsWith(page + ": ")) ?? "";
-    }
-
     static bool Gold(string cell) => Regex.IsMatch(cell, "^skill_3000[1-4]$");
 
     static bool Dead(string shown, Dictionary<(int x, int y), string> cells) => shown.Contains("PageDie:");
@@ -38,7 +22,7 @@ public class ShopLevelDieTests
         for (int i = 0, idle = 0; i < 500; i++)
         {
             string shown = game.Do("show");
-            var cells = Cells(shown);
+            var cells = Game.Cells(shown);
             if (done(shown, cells)) return shown;
             var pages = shown.Split('\n').Where(l => l.StartsWith("Page") && !l.StartsWith("PageGame:")).Select(l => l.Substring(0, l.IndexOf(':'))).ToList();
             if (pages.Count > 0)
@@ -52,7 +36,7 @@ public class ShopLevelDieTests
                 }
                 continue;
             }
-            string hud = Line(shown, "PageGame");
+            string hud = Game.Line(shown, "PageGame");
             if (hud == "")
             {
                 game.Do("wait 1");
@@ -83,14 +67,6 @@ public class ShopLevelDieTests
         throw new InvalidOperationException("play did not end");
     }
 
-    static string NewPrefs(params string[] values)
-    {
-        string prefs = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(prefs);
-        File.WriteAllLines(Path.Combine(prefs, "playerprefs.txt"), values.Select(v => v.Replace(' ', '\t')));
-        return prefs;
-    }
-
     [Fact]
     public void ShopSellsSlotsAndSkillsAndRefreshesByVideo()
     {
@@ -108,7 +84,7 @@ public class ShopLevelDieTests
 
         game.Do(tapShop, "wait 0.5", "click PageGameShop.OnSelected 5", "click PageGameShop.OnBuy");
         Assert.Equal("27", game.Shown("PageGame", "reivie"));
-        Assert.DoesNotContain("[item0]", Line(game.Do(tapShop, "wait 0.5", "show"), "PageGameShop"));
+        Assert.DoesNotContain("[item0]", Game.Line(game.Do(tapShop, "wait 0.5", "show"), "PageGameShop"));
         shown = game.Do("click PageGameShop.ShowAds", "wait 1.5", "show", "click PageGameShop.Close");
         Assert.Contains("ads: reward video finished", shown);
         Assert.Contains("[item4] price=50 [item5] price=5", shown);
@@ -120,7 +96,7 @@ public class ShopLevelDieTests
             if (cell.Count > 0) game.Do($"tap {cell[0].x} {cell[0].y}", "wait 4");
         }
         Play(game, (s, cells) => !cells.Values.Any(Gold), false);
-        string stock = Line(game.Do(tapShop, "wait 0.5", "show"), "PageGameShop");
+        string stock = Game.Line(game.Do(tapShop, "wait 0.5", "show"), "PageGameShop");
         var prices = Regex.Matches(stock, @"price=(\d+)").Select(m => int.Parse(m.Groups[1].Value)).ToList();
         int gold = int.Parse(Regex.Match(stock, @"goldText=(\d+)").Groups[1].Value);
         int pick = new[] { 2, 3 }.First(i => prices[i] <= gold);
@@ -245,7 +221,7 @@ public class ShopLevelDieTests
         foreach (var (saved, expected) in new[] { ("14|120|119", "level=15 expText=0/135"), ("15|135|134", "level=15 expText=135/135") })
         {
             var lv = saved.Split('|');
-            using var game = new Game(1, NewPrefs("playCount 1", "SaveStory 1", "HeroId 1001", "Depth 1", "StepVal 120", "StepMax 120", "gameGold 0",
+            using var game = new Game(1, Game.NewPrefs("playCount 1", "SaveStory 1", "HeroId 1001", "Depth 1", "StepVal 120", "StepMax 120", "gameGold 0",
                 $"Hero 3|6|1|50|50|{lv[1]}|{lv[2]}|{lv[0]}|3|0|5|20|1|20003|0|0|20002|0|1"));
             game.Do("wait 1", "click PageStart.startContinue", "wait 4", "click PageMonstorInfo.OnTouch");
             var empty = game.Board().First(c => c.Value == "_").Key;
@@ -260,7 +236,7 @@ public class ShopLevelDieTests
     [Fact]
     public void MetaLevelStopsAtTheLastProficiencyRow()
     {
-        var game = new Game(1, NewPrefs("hero_lv_1001 24", "hero_exp_1001 640"));
+        var game = new Game(1, Game.NewPrefs("hero_lv_1001 24", "hero_exp_1001 640"));
         game.StartRun();
         Play(game, Dead);
         game.Do("click PageDie.btn_revive");
