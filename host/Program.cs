@@ -253,11 +253,30 @@ static class Program
         Console.WriteLine("music: " + (music != null && music.isPlaying ? music.clip.name : "none"));
         if (app.touchMask.activeSelf) Console.WriteLine("touch disabled");
         if (!app.pageScene.IsOpen) return;
+        Console.WriteLine("slots: " + string.Join(" ", Enumerable.Range(0, app.pageGame.skillsRoot.childCount).Select(i =>
+            SlotText(app.pageGame.skillsRoot.GetChild(i).GetComponent<ViewSkill>()))));
         for (int y = 0; y < 8; y++)
         {
             var row = Enumerable.Range(0, 7).Select(x => CellText(app.pageScene.cellsRoot.GetChild(y * 7 + x).GetComponent<ViewCell>()));
             Console.WriteLine("row " + y + ": " + string.Join(" ", row.Select(s => s.PadRight(10))).TrimEnd());
         }
+    }
+
+    static string Name(RawImage image)
+    {
+        return image.texture == null ? "?" : image.texture.name.Substring(image.texture.name.LastIndexOf('/') + 1);
+    }
+
+    /// <summary>
+    /// A slot shows "_" when empty, "lock" when locked, its skill's icon name, "cdN" while cooling
+    /// down, or "hidden" while its cooldown animation hides the icon.
+    /// </summary>
+    static string SlotText(ViewSkill v)
+    {
+        if (!v.content.gameObject.activeInHierarchy) return "_";
+        if (v.content.transform.localScale.x == 0) return "hidden";
+        if (v.cdText.gameObject.activeInHierarchy) return "cd" + v.cdText.text;
+        return Name(v.content) == "lockTexture" ? "lock" : Name(v.content);
     }
 
     /// <summary>
@@ -266,10 +285,6 @@ static class Program
     /// </summary>
     static string CellText(ViewCell v)
     {
-        string Name(RawImage image)
-        {
-            return image.texture == null ? "?" : image.texture.name.Substring(image.texture.name.LastIndexOf('/') + 1);
-        }
         string s = "";
         if (v.topImg.gameObject.activeInHierarchy) s = (v.topImg.texture == ViewCell.topCanOpen ? "+" : "#") + (v.tagImg.gameObject.activeInHierarchy ? "T" : "");
         if (v.monstorNum.gameObject.activeInHierarchy) s += Name(v.monstorNum).Replace("num_", "");

@@ -249,7 +249,9 @@ public class BoardJobsTests
     {
         using var g = new Game(1);
         g.StartRun();
-        string shown = g.Do("slot 0", "wait 1", "show");
+        Assert.StartsWith("slots: hidden skill_20002", Game.Line(g.Do("slot 0", "show"), "slots"));
+        string shown = g.Do("wait 1", "show");
+        Assert.StartsWith("slots: cd6 skill_20002", Game.Line(shown, "slots"));
         Assert.Equal("6", Game.Value(shown, "PageGame", "cdText"));
         Assert.Equal("119", Game.Value(shown, "PageGame", "stepLeft"));
         Explore(g, b => false, 2);
@@ -257,6 +259,7 @@ public class BoardJobsTests
         Assert.Contains("tip: This skill is cooling down.", g.Do("slot 0", "show"));
         Explore(g, b => false, 4);
         Assert.Null(g.Shown("PageGame", "cdText"));
+        Assert.StartsWith("slots: skill_20003 skill_20002", Game.Line(g.Do("wait 1", "show"), "slots"));
     }
 
     static string Drag(Game g, (int x, int y) from, (int x, int y) to) =>
