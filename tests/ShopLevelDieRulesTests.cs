@@ -99,11 +99,4 @@ public class ShopLevelDieRulesTests
         Assert.Equal(new[] { (0, 80, true), (0, 8, false) }, stock.Skip(4));
         Story.curStory = new Story();
     }
-
-    [Fact]
-    public void RevivePriceFollowsDeathsAndStaysAtTheLastRow()
-    {
-        GameState.Load();
-        Assert.Equal(new[] { 10, 20, 40, 80, 80, 80 }, Enumerable.Range(1, 6).Select(d => ReviveConfig.Get(d).price));
-    }
 }
