@@ -37,7 +37,7 @@ namespace FluffyUnderware.Curvy.Controllers
         public class CurvySplineMoveEvent : UnityEvent<CurvySplineMoveEventArgs> { }
 
         public CurvySpline Spline;
-        public float Duration = 0.5f;
+        const float Duration = 0.5f;
         public CurvySplineMoveEvent OnEndReached = new CurvySplineMoveEvent();
         bool playing;
 
