@@ -62,7 +62,7 @@ static class Program
                     break;
             }
         }
-        catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException)
+        catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is ArgumentOutOfRangeException)
         {
             Console.WriteLine("usage: click Page.member [n] | tap|down|up|enter|exit|drag x y | slot i [click|down|up|enter|exit] | wait seconds | show");
         }

@@ -219,6 +219,7 @@ public class PageDie : Page
     public void OnAdsFinish()
     {
         Story.curStory.gameShopNeedRefresh = false;
+        App.Instance.pageGameShop.hasInitList = false;
         App.Instance.Revive();
         Close();
     }

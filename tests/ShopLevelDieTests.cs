@@ -192,17 +192,25 @@ public class ShopLevelDieTests
     {
         var game = new Game();
         game.StartRun();
-        var shop = game.Board().First(c => c.Value == "skill_30025").Key;
-        game.Do($"tap {shop.x} {shop.y}", "wait 0.5", "click PageGameShop.OnSelected 5", "click PageGameShop.OnBuy");
+        string BuySlot() => game.Do(Shop(), "wait 0.5", "click PageGameShop.OnSelected 5", "click PageGameShop.OnBuy", "show");
+        string Shop()
+        {
+            var at = game.Board().First(c => c.Value == "skill_30025").Key;
+            return $"tap {at.x} {at.y}";
+        }
+        BuySlot();
 
         Assert.Contains("[btn_revive] revivePrice=10/27", Play(game, Dead));
         Assert.Contains("reivie=17", game.Do("click PageDie.btn_revive", "wait 1.5", "show"));
-        Assert.Contains("[btn_revive_ads]", Play(game, Dead));
+        Assert.Contains("reivie=12", BuySlot());
+        Assert.Contains("[btn_revive_ads]", Play(game, Dead, false));
         string shown = game.Do("click PageDie.btn_revive_ads", "wait 1.5", "show");
         Assert.Contains("ads: reward video finished", shown);
         Assert.DoesNotContain("PageDie:", shown);
-        Assert.Contains("reivie=17", shown);
+        Assert.Contains("reivie=12", shown);
         Assert.Contains("bloodText=10/", shown);
+        // The video revive also renews the shop's stock held back since the last purchase.
+        Assert.Contains("[item5] price=8 ", game.Do(Shop(), "wait 0.5", "show", "click PageGameShop.Close"));
 
         shown = Play(game, Dead);
         Assert.DoesNotContain("btn_revive", shown);
