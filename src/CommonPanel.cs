@@ -47,9 +47,9 @@ public class CommonPanel : MonoBehaviour
         fade.enabled = true;
         // Start as transparent black, so only alpha animates, from 0 to 1.
         fade.color = new Color(0, 0, 0, 0);
+        // The overlay stays on once black, so the screen stays covered.
         fade.DOFade(1, timeLen).onComplete = () =>
         {
-            fade.enabled = false;
             if (voidCallFunc != null)
             {
                 voidCallFunc();

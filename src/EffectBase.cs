@@ -8,6 +8,7 @@ public class EffectBase : MonoBehaviour {
     public EffectLayerType layerType;
     public VoidCallFunc onComplete;
     private Transform oldParent;
+    private int timerId = -1;
     public string path { get; set; }
 
     public virtual void Back() {
@@ -32,6 +33,8 @@ public class EffectBase : MonoBehaviour {
     }
 
     public virtual void Stop() {
+        // A timer left from this use must not end a later use of the pooled effect.
+        TimerUtil.RemoveTimeOut(timerId);
         gameObject.SetActive(false);
     }
 
@@ -50,7 +53,7 @@ public class EffectBase : MonoBehaviour {
         // Only a positive effectLen schedules completion; otherwise the effect stays active until
         // Back is called.
         if (effectLen > 0) {
-            TimerUtil.SetTimeOut(effectLen, (dt) => {
+            timerId = TimerUtil.SetTimeOut(effectLen, (dt) => {
                 if (onComplete != null) {
                     onComplete.Invoke();
                 }

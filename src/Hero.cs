@@ -435,7 +435,7 @@ public class Hero : Actor
     public override int CacAttributeValue(ActorAttributeChangeType actorAttributeChangeType, ActorAttributeOverrideType actorAttributeOverrideType = ActorAttributeOverrideType.eAddUp)
     {
         int val = base.CacAttributeValue(actorAttributeChangeType, actorAttributeOverrideType);
-        int val2 = CacAttributeValueFromRoom(actorAttributeChangeType, ActorAttributeOverrideType.eAddUp);
+        int val2 = CacAttributeValueFromRoom(actorAttributeChangeType, actorAttributeOverrideType);
         if (actorAttributeOverrideType == ActorAttributeOverrideType.eAddUp)
         {
             return (val + val2);

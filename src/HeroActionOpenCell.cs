@@ -46,9 +46,9 @@ public class HeroActionOpenCell : ActionBase
             {
                 AudioManager.PlayEffect("music/UI_MonsterAppeared");
 
-                // The monster ambushes 1 s later unless the hero uses up an ambush guard or the
-                // monster is disabled.
-                if (!Story.curStory.hero.TryConsumeTuxi() && !monstor.IsDisabled)
+                // The monster ambushes 1 s later unless it is disabled or the hero uses up an ambush
+                // guard; a disabled monster leaves the guard unused.
+                if (!monstor.IsDisabled && !Story.curStory.hero.TryConsumeTuxi())
                 {
                     Story.curStory.LockRound();
                     TimerUtil.SetTimeOut(1.0f, delegate (float dt) {

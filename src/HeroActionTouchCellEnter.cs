@@ -12,15 +12,19 @@ public class HeroActionTouchCellEnter : ActionBase
     }
 
     /// <summary>
-    /// Sliding onto a cell retargets the selected skill, or otherwise records the drag destination.
+    /// Sliding onto a cell retargets the selected skill, except onto the skill's own cell, or
+    /// otherwise records the drag destination.
     /// </summary>
     public override ActionResult Perform()
     {
         if (Story.curStory.hero.SelectedSkill != null)
         {
             Cell room = Story.curStory.room.GetCell(idx);
-            Story.curStory.hero.SelectedSkill.target = room;
-            AudioManager.PlayEffect("music/UI_Props");
+            if (room != Story.curStory.hero.SelectedSkill.cell)
+            {
+                Story.curStory.hero.SelectedSkill.target = room;
+                AudioManager.PlayEffect("music/UI_Props");
+            }
             return ActionResult.SUCCESS;
         }
         // Read by HeroActionTouchCellUp as the drop cell.

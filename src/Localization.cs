@@ -242,13 +242,18 @@ public class Localization : ScheduleItemBase
     }
 
     /// <summary>
-    /// Drops every element registered under this id, not just the caller, so destroying one of
-    /// several elements sharing an id stops updates for all of them.
+    /// Drops only this element from its id, so others sharing the id still get updates.
     /// </summary>
-    public void UnRegister(string LanId)
+    public void UnRegister(string LanId, LocalizedBase localized)
     {
-        registerTextMap.Remove(LanId);
-        registerImageMap.Remove(LanId);
+        if (registerTextMap.ContainsKey(LanId))
+        {
+            registerTextMap[LanId].Remove(localized);
+        }
+        if (registerImageMap.ContainsKey(LanId))
+        {
+            registerImageMap[LanId].Remove(localized as LocalizedImage);
+        }
     }
 
     //直接获取本地化文本

@@ -17,10 +17,10 @@ public class LocalizedBase : MonoBehaviour
     }
 
     /// <summary>
-    /// Unregisters the whole id, which also affects other elements sharing it.
+    /// Unregisters this element only; others sharing its id stay registered.
     /// </summary>
     private void OnDestroy()
     {
-        Localization.Instance.UnRegister(languageId);
+        Localization.Instance.UnRegister(languageId, this);
     }
 }

@@ -52,6 +52,6 @@ public class LocalizedImage : LocalizedBase
 
     private void OnDestroy()
     {
-        Localization.Instance.UnRegister(languageId);
+        Localization.Instance.UnRegister(languageId, this);
     }
 }

@@ -35,13 +35,15 @@ public class MessageAggregator<T>
 
 	private void HandleUpdateCallFunc(float dt)
 	{
-		foreach (var keyValuePair in _messagesNeedSend)
+		// Taken out of the queue first, so a message a handler publishes waits for the next update.
+		var messagesSending = _messagesNeedSend.ToArray();
+		_messagesNeedSend.Clear();
+		foreach (var keyValuePair in messagesSending)
 		{
 			// Delivers the handler chain captured at Publish time, so handlers added or removed
 			// afterwards do not affect pending messages.
 			keyValuePair.Key(keyValuePair.Value.Key, keyValuePair.Value.Value);
 		}
-		_messagesNeedSend.Clear();
 	}
 	/// <summary>
 	/// 订阅

@@ -254,6 +254,9 @@ public class PageGame : Page
         step.value = Story.curStory.step.progressValue;
         head.texture = AssetLoader.GetTexture(Story.curStory.hero.config.icon);
         blood.value = Story.curStory.hero.bloodprogressValue;
+        // The trailing marker starts at this run's health, not where the last run left it.
+        bloodOffsetValue = Story.curStory.hero.bloodprogressValue;
+        bloodOffset.sizeDelta = new Vector2(bloodOffsetSrcW * bloodOffsetValue, bloodOffset.sizeDelta.y);
 
         OnGoldUpdate(Story.curStory.gold);
 

@@ -133,6 +133,11 @@ public class PropSkill30022 : PropSkill
             Story.curStory.room.SetSkill(cell, skill);
             App.Instance.pageScene.GetViewCell(cell).PlayDrop(skill);
         }
+        else
+        {
+            // With no drop the used key still leaves its cell.
+            Story.curStory.room.SetSkill(cell, null);
+        }
         SkillFactory.BackToCache(this);
         OnCustomEffect(0, cell.position);
     }

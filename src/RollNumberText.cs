@@ -74,9 +74,10 @@ public class RollNumberText : MonoBehaviour {
         srcValue = value;
 
         // Nothing to animate, so the final value shows at once and the callback fires once with
-        // (0, true).
+        // (0, true); a roll still running stops.
         if(value == 0 || rollTimeLen <= 0 || changeTimes == 0)
         {
+            enabled = false;
             if(onChange != null)
                 onChange(0,true);
 
@@ -94,10 +95,10 @@ public class RollNumberText : MonoBehaviour {
                 numbers.Add(i);
         } else
         {
-            float step = (value * 1f ) / changeTimes;
+            // Whole-number steps, so the last one is the target exactly, however large.
             for(uint i=1;i<=changeTimes;i++)
             {
-                numbers.Add((uint)Mathf.Floor(step * i));
+                numbers.Add((uint)((ulong)value * i / changeTimes));
             }
         }
 

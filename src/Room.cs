@@ -618,9 +618,9 @@ public class Room
             Cell cell = notOpenedCells[r];
             notOpenedCells.RemoveAt(r);
             // The holl moves to a fresh unopened cell, and the cell it sat on during the shuffle
-            // is cleared.
-            cell.IsHoll = true;
+            // is cleared first, so a pick of that same cell keeps the holl.
             holl.IsHoll = false;
+            cell.IsHoll = true;
         }
         hollCells.Clear();
 

@@ -15,9 +15,8 @@ public class Schedule : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // Registering or unregistering from inside an item Update changes the list during
-        // iteration and throws.
-        foreach (var item in list)
+        // A copy is walked, so an item Update may register or unregister items.
+        foreach (var item in list.ToArray())
         {
             item.Update(Time.deltaTime);
         }

@@ -89,6 +89,10 @@ public class TextureAnimator : MonoBehaviour
 
     void Start() {
         image = GetComponent<RawImage>();
+        // A backwards animation starts from its last frame.
+        if (frames != null) {
+            Reset();
+        }
 
     }
 

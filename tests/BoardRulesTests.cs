@@ -88,6 +88,28 @@ public class BoardRulesTests
     }
 
     [Fact]
+    public void TheHeroAddsUpOrTakesTheLargestValueOfTheRoomsOpenedItems()
+    {
+        var room = Story.curStory.room;
+        Story.curStory.room = new Room();
+        try
+        {
+            var hero = Story.curStory.hero;
+            foreach (var idx in new[] { new Vector2Int(0, 0), new Vector2Int(2, 0) })
+            {
+                Story.curStory.room.SetSkill(idx, SkillFactory.Create(30038));
+                Story.curStory.room.OpenCellWithNotAutoChangeDoor(Story.curStory.room.GetCell(idx), false);
+            }
+            Assert.Equal(2, hero.CacAttributeValue(ActorAttributeChangeType.eRealDamage));
+            Assert.Equal(1, hero.CacAttributeValue(ActorAttributeChangeType.eRealDamage, ActorAttributeOverrideType.eMax));
+        }
+        finally
+        {
+            Story.curStory.room = room;
+        }
+    }
+
+    [Fact]
     public void QueuedActionsWaitForLocksAndTheRoundEndsOnlyAfterItsLocks()
     {
         var story = new Story { hero = Story.curStory.hero };

@@ -45,6 +45,13 @@ public class ComponentTests
         Assert.Equal(Enumerable.Range(1, 10).Select(i => -10 * i), steps.Select(s => s.pm));
         Assert.Equal(Enumerable.Range(1, 10).Select(i => (100 - 10 * i).ToString()), steps.Select(s => s.shown));
         Assert.True(steps.Last().done);
+
+        roll.StartRoll(100, 1.25f);
+        Frames(20);
+        roll.StartRoll(0, 1.25f);
+        Frames(60);
+        Assert.Equal("0", text.text);
+        Assert.False(roll.enabled);
         text.gameObject.SetActive(false);
     }
 
@@ -81,6 +88,81 @@ public class ComponentTests
         Assert.Equal(3, finished);
         Assert.True(anim.enabled);
         image.gameObject.SetActive(false);
+
+        var backImage = new GameObject("back").AddComponent<RawImage>();
+        var back = backImage.gameObject.AddComponent<TextureAnimator>();
+        back.Frames = anim.Frames;
+        back.Framerate = -8;
+        back.Loop = false;
+        shown.Clear();
+        for (int i = 0; i < 40; i++)
+        {
+            PlayerLoop.RunFrame();
+            if (backImage.texture != null && shown.LastOrDefault() != backImage.texture.name) shown.Add(backImage.texture.name);
+        }
+        Assert.Equal(new[] { "frame1", "frame0" }, shown);
+        backImage.gameObject.SetActive(false);
+    }
+
+    [Fact]
+    public void AnEffectReturnedEarlyAndPlayedAgainRunsItsWholeLength()
+    {
+        var schedule = new GameObject("schedule").AddComponent<Schedule>();
+        var effect = new GameObject("effect").AddComponent<EffectBase>();
+        effect.path = "Effect/test";
+        effect.effectLen = 1;
+        effect.gameObject.SetActive(false);
+        int first = 0, second = 0;
+        effect.onComplete = () => first++;
+        effect.Play(false);
+        Frames(25);
+        effect.Back();
+        effect.onComplete = () => second++;
+        effect.Play(false);
+        Frames(35);
+        Assert.True(effect.IsPlaying);
+        Frames(20);
+        Assert.Equal((0, 1), (first, second));
+        Assert.False(effect.IsPlaying);
+        schedule.gameObject.SetActive(false);
+    }
+
+    [Fact]
+    public void FadeOutStaysBlackUntilFadeIn()
+    {
+        var panel = new GameObject("CommonPanel").AddComponent<CommonPanel>();
+        var fade = new GameObject("fade").AddComponent<RawImage>();
+        fade.transform.SetParent(panel.transform);
+        int done = 0;
+        panel.FadeOut(0.5f, () => done++);
+        Frames(30);
+        Assert.Equal(1, done);
+        Assert.True(fade.enabled);
+        Assert.Equal(Color.black, fade.color);
+        panel.FadeIn(0.5f);
+        Frames(30);
+        Assert.False(fade.enabled);
+        panel.gameObject.SetActive(false);
+    }
+
+    [Fact]
+    public void AMessagePublishedWhileDeliveringComesOnTheNextUpdate()
+    {
+        var bus = MessageAggregator<string>.Instance;
+        var deliver = typeof(MessageAggregator<string>).GetMethod("HandleUpdateCallFunc", BindingFlags.Instance | BindingFlags.NonPublic);
+        var got = new List<string>();
+        MessageHandler<string> handler = (sender, args) =>
+        {
+            got.Add(args.Item);
+            if (args.Item == "first") bus.Publish(MessageMonitorType.HeroLevelUp, this, new MessageArgs<string>("second"));
+        };
+        bus.Subscribe(MessageMonitorType.HeroLevelUp, handler);
+        bus.Publish(MessageMonitorType.HeroLevelUp, this, new MessageArgs<string>("first"));
+        deliver.Invoke(bus, new object[] { 0f });
+        Assert.Equal(new[] { "first" }, got);
+        deliver.Invoke(bus, new object[] { 0f });
+        Assert.Equal(new[] { "first", "second" }, got);
+        bus.Remove(MessageMonitorType.HeroLevelUp, handler);
     }
 
     [Fact]

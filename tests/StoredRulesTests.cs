@@ -1,3 +1,4 @@
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -135,6 +136,14 @@ public class StoredRulesTests
         mesh.SetActive(true);
         hidden.SetActive(true);
         hidden.SetActive(false);
+        var twin = new GameObject("twin");
+        twin.SetActive(false);
+        twin.AddComponent<Text>();
+        var twinText = twin.AddComponent<LocalizedTextUI>();
+        twinText.languageId = "ui_start";
+        twin.SetActive(true);
+        typeof(LocalizedBase).GetMethod("OnDestroy", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(twinText, null);
+        twin.SetActive(false);
         try
         {
             Assert.Equal("Start", text.text);
