@@ -25,9 +25,9 @@ public class ActionResult
     /// <summary>
     /// acLong is accepted but not stored.
     /// </summary>
-    public ActionResult(int c, float acLong = 0, bool succ = true)
+    public ActionResult(int cost, float acLong = 0, bool succ = true)
     {
-        _cost = c;
+        _cost = cost;
         _succeeded = succ;
         _alternative = null;
     }
@@ -35,11 +35,11 @@ public class ActionResult
     /// <summary>
     /// A result carrying an alternative counts as success with cost 0.
     /// </summary>
-    public ActionResult(ActionBase alter)
+    public ActionResult(ActionBase alternative)
     {
         _cost = 0;
         _succeeded = true;
-        _alternative = alter;
+        _alternative = alternative;
     }
 
     public bool succeeded

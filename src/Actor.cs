@@ -267,15 +267,15 @@ public abstract class Actor
     {
         // Matches are gathered first because RemoveBuff(Buff) removes from _buffs, which cannot
         // change while it is being enumerated.
-        List<Buff> list = new List<Buff>();
+        List<Buff> matches = new List<Buff>();
         foreach (Buff buff in _buffs)
         {
             if (buff.id == buffId)
             {
-                list.Add(buff);
+                matches.Add(buff);
             }
         }
-        foreach (Buff buff in list)
+        foreach (Buff buff in matches)
         {
             RemoveBuff(buff);
         }
@@ -302,15 +302,15 @@ public abstract class Actor
     /// 
     public void RemoveAllDBuff()
     {
-        List<Buff> list = new List<Buff>();
+        List<Buff> dBuffs = new List<Buff>();
         foreach (Buff buff in _buffs)
         {
             if (buff.config.isDBuff)
             {
-                list.Add(buff);
+                dBuffs.Add(buff);
             }
         }
-        foreach (Buff buff in list)
+        foreach (Buff buff in dBuffs)
         {
             RemoveBuff(buff);
         }
@@ -462,14 +462,12 @@ public abstract class Actor
 
     public bool IsRealDamage()
     {
-        int value = CacAttributeValue(ActorAttributeChangeType.eRealDamage, ActorAttributeOverrideType.eMax);
-        return value > 0;
+        return CacAttributeValue(ActorAttributeChangeType.eRealDamage, ActorAttributeOverrideType.eMax) > 0;
     }
 
     public int CacDefenceValue()
     {
-        int value = CacAttributeValue(ActorAttributeChangeType.eDefence, ActorAttributeOverrideType.eAddUp);
-        return value;
+        return CacAttributeValue(ActorAttributeChangeType.eDefence, ActorAttributeOverrideType.eAddUp);
     }
 
     public int CacTempDefenceValue()
@@ -486,8 +484,7 @@ public abstract class Actor
 
     public bool IsMustHit()
     {
-        int value = CacAttributeValue(ActorAttributeChangeType.eMustHit, ActorAttributeOverrideType.eMax);
-        return value > 0;
+        return CacAttributeValue(ActorAttributeChangeType.eMustHit, ActorAttributeOverrideType.eMax) > 0;
     }
 
     public int CacAvoidValue()
@@ -642,29 +639,29 @@ public abstract class Actor
         // The damage is reset first, so a miss leaves 0 for the target.
         attackTempOnceDamage = 0;
         attackTempOnceType = AttackType.eRegular;
-        // With must-hit, hit and avoid are never compared. The variable name aside, this flag only
+        // With must-hit, hit and avoid are never compared. This flag only
         // decides whether the attack lands, not whether armour is skipped.
-        bool realDamage = IsMustHit();
-        int hitValInt = 0;
-        if (!realDamage)
+        bool mustHit = IsMustHit();
+        int netHitVal = 0;
+        if (!mustHit)
         {
             int hitVal = CacHitValue();
             int avoidVal = attackTo.CacAvoidValue();
             // Net hit chance is the attacker's hit minus the target's avoid. Zero or less always
             // misses unless must-hit is set.
-            hitValInt = hitVal - avoidVal;
+            netHitVal = hitVal - avoidVal;
         }
-        if (realDamage || (hitValInt > 0 && CommonUtil.IsRandomHit(hitValInt)))
+        if (mustHit || (netHitVal > 0 && CommonUtil.IsRandomHit(netHitVal)))
         {
-            RangeInt damageVal = CacAttackValue();
+            RangeInt damageRange = CacAttackValue();
             // RangeInt.end is start plus length, which is attackMax here. Random.Range on ints
             // excludes its upper bound, so the +1 makes the maximum reachable. Example: 10..20
             // with +5 eAttack rolls 15..25 inclusive.
-            attackTempOnceDamage = UnityEngine.Random.Range(damageVal.start, damageVal.end + 1);
+            attackTempOnceDamage = UnityEngine.Random.Range(damageRange.start, damageRange.end + 1);
             // Armour is skipped only when the attacker has the eRealDamage attribute.
             if (!IsRealDamage())
             {
-                GetAttackByDenences(attackTo);
+                ApplyDefences(attackTo);
             }
             attackTempOnceIsMiss = false;
         }
@@ -691,7 +688,7 @@ public abstract class Actor
     /// eTempDefence, then the target's own tempDefence pool. Damage is never negative afterwards.
     /// defValTemp counts only what the two temporary layers absorbed, not fixed defence.
     /// </summary>
-    private void GetAttackByDenences(Actor attackTo)
+    private void ApplyDefences(Actor attackTo)
     {
         int defVal = attackTo.CacDefenceValue();
         // Fixed defence only lowers this hit; it is not consumed. Example: 30 damage against
@@ -758,7 +755,7 @@ public abstract class Actor
         // damage. There is no hit roll for physical attacks.
         if (!realDamage && !IsRealDamage())
         {
-            GetAttackByDenences(attackTo);
+            ApplyDefences(attackTo);
         }
         attackTo.attackTempOnceIsMiss = attackTempOnceIsMiss;
         attackTo.attackTempOnceDamage = attackTempOnceDamage;
@@ -875,7 +872,7 @@ public abstract class Actor
         get
         {
             //中毒或剧毒状态
-            return HasBuff(1001) || HasBuff(1005);
+            return HasBuff(CommonUtil.PoisoningBuffId1) || HasBuff(CommonUtil.PoisoningBuffId2);
         }
     }
 
@@ -883,7 +880,7 @@ public abstract class Actor
     {
         get
         {
-            return HasBuff(1008);
+            return HasBuff(CommonUtil.HidingBuffId);
         }
     }
 }

@@ -11,7 +11,7 @@ public class Cell
     private bool _canOpenReal = false;
     private bool _isOpend = false;
     private bool _isBroken = false;
-    public int _value = 0;
+    public int _monstorNum = 0;
     private bool _tag = false;
     private bool _transport = false;
     private bool _hightLight = false;
@@ -49,8 +49,8 @@ public class Cell
         {
             if (_dirty)
                 return true;
-            Monstor bean = _monstor;
-            if (bean != null && bean.IsDirty)
+            Monstor monstor = _monstor;
+            if (monstor != null && monstor.IsDirty)
             {
                 return true;
             }
@@ -71,7 +71,7 @@ public class Cell
                 Skill skill = this.skill;
                 if (skill != null)
                 {
-                    if (skill.id == 30039)
+                    if (skill.id == CommonUtil.FlyShootPropSkill)
                     {
                         SetAllCellDirty();
                     }
@@ -210,14 +210,14 @@ public class Cell
     //怪物数量信息
     public int monstorNum
     {
-        get { return _value; }
+        get { return _monstorNum; }
         set
         {
-            if(_value == value)
+            if(_monstorNum == value)
             {
                 return;
             }
-            _value = value;
+            _monstorNum = value;
             IsDirty = true;
         }
     }
@@ -234,14 +234,14 @@ public class Cell
             var cells = Story.curStory.room.AllCellWith(Room.CellContentType.eMonstor);
             foreach (Cell item in cells)
             {
-                if (!item.monstor.IsDisabled && item.monstor.GetSkill(10029) != null)
+                if (!item.monstor.IsDisabled && item.monstor.GetSkill(CommonUtil.UnknowNumberAll) != null)
                     return true;
             }
             var nbs = Story.curStory.room.GetNBCells8(this);
             foreach (Cell item in nbs)
             {
                 var monstor = item.monstor;
-                if (item.isOpened && monstor != null && !monstor.IsDisabled && monstor.GetSkill(10030) != null)
+                if (item.isOpened && monstor != null && !monstor.IsDisabled && monstor.GetSkill(CommonUtil.UnknowNumberNB) != null)
                     return true;
             }
 
@@ -341,7 +341,7 @@ public class Cell
         }
         _canOpenReal = false;
         _isOpend = false;
-        _value = 0;
+        _monstorNum = 0;
         _isBroken = false;
         _tag = false;
         _transport = false;

@@ -95,12 +95,12 @@ public static  class CommonUtil
         return Random.Range(0, RandRate) < val;
     }
 
-    public static void ShowFlyTips(string tpis)
+    public static void ShowFlyTips(string tips)
     {
         EffectBase eb = EffectFactory.Create(EffectFlyTips);
         // The tips prefab must carry its Text on child 0 of child 0. If it does not, GetComponent
         // returns null and setting text throws.
-        eb.transform.GetChild(0).GetChild(0).GetComponent<UnityEngine.UI.Text>().text = tpis;
+        eb.transform.GetChild(0).GetChild(0).GetComponent<UnityEngine.UI.Text>().text = tips;
         // Placed at its parent's origin.
         eb.transform.localPosition = Vector3.zero;
         eb.Play(true);
@@ -136,21 +136,21 @@ public static  class CommonUtil
         // The seen flag is stored in PlayerPrefs per monster id, so the info page opens once per
         // id across sessions. The g_m_ and g_s_ prefixes keep a monster and a skill with the same
         // id from sharing a flag.
-        string flag = "g_m_" + monstor.id;
-        if( PlayerPrefs.GetInt(flag,0) == 0)
+        string seenKey = "g_m_" + monstor.id;
+        if( PlayerPrefs.GetInt(seenKey,0) == 0)
         {
             App.Instance.pageMonstorInfo.Show(monstor);
-            PlayerPrefs.SetInt(flag,1);
+            PlayerPrefs.SetInt(seenKey,1);
         }
     }
 
     public static void ShowFirstGuid(Skill skill)
     {
-        string flag = "g_s_" + skill.id;
-        if (PlayerPrefs.GetInt(flag, 0) == 0)
+        string seenKey = "g_s_" + skill.id;
+        if (PlayerPrefs.GetInt(seenKey, 0) == 0)
         {
             App.Instance.pageSkillInfo.Show(skill);
-            PlayerPrefs.SetInt(flag, 1);
+            PlayerPrefs.SetInt(seenKey, 1);
         }
     }
 

@@ -13,8 +13,7 @@ public class ConfigUtil {
             return new string[0];
         }
 
-		var s = str.Split(new char[]{ '|' });
-		return s;
+		return str.Split(new char[]{ '|' });
 
 	}
 

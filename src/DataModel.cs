@@ -23,13 +23,13 @@ public class DataModel
         // Unlocked hero ids are joined with '_', for example "1001_1005". Pieces that fail to
         // parse are skipped.
         string unlockHeroStr = PlayerPrefs.GetString("unlockHero", "1001");
-        string[] spt = unlockHeroStr.Split('_');
-        int hero = 0;
-        for (int i = 0; i < spt.Length; ++i)
+        string[] pieces = unlockHeroStr.Split('_');
+        int heroId = 0;
+        for (int i = 0; i < pieces.Length; ++i)
         {
-            if (int.TryParse(spt[i], out hero))
+            if (int.TryParse(pieces[i], out heroId))
             {
-                _unlockHero.Add(hero);
+                _unlockHero.Add(heroId);
             }
         }
         // Keeps the list non-empty: when nothing parses, id 0 is stored.

@@ -9,9 +9,6 @@ using UnityEngine.SceneManagement;
 /// </summary>
 public class DebugLog : MonoBehaviour
 {
-    /// <summary>
-    /// Worked example: 16382 characters.
-    /// </summary>
     private const int kMaxLogSize = 16382; // max output text size - if longer, we discard early records
 
     private string logText = "";
@@ -49,8 +46,8 @@ public class DebugLog : MonoBehaviour
         {
             // Only whole lines are trimmed, oldest first. A single message longer than the cap
             // removes itself along with everything else.
-            int i = logText.IndexOf("\n");
-            logText = logText.Substring(i + 1);
+            int newlineIndex = logText.IndexOf("\n");
+            logText = logText.Substring(newlineIndex + 1);
         }
         scrollViewVector.y = int.MaxValue;
     }

@@ -22,10 +22,10 @@ public class EffectBase : MonoBehaviour {
         }
     }
 
-    public void SetParent(Transform transform) {
+    public void SetParent(Transform parent) {
         // A second call overwrites the saved parent.
         oldParent = base.transform.parent;
-        base.transform.SetParent(transform);
+        base.transform.SetParent(parent);
     }
 
     public void ReSetParent() {

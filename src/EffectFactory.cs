@@ -11,31 +11,31 @@ public class EffectFactory
 
     public static RawImage CreateIcon(string path)
     {
-        RawImage temp = null;
+        RawImage icon = null;
         if (iconList.Count > 0)
         {
-            temp = iconList[iconList.Count - 1];
+            icon = iconList[iconList.Count - 1];
             iconList.RemoveAt(iconList.Count - 1);
         }
         else // new
         {
             GameObject ui = new GameObject("tempSprite");
             RectTransform rect = ui.AddComponent<RectTransform>();
-            temp = ui.AddComponent<RawImage>();
-            temp.transform.SetParent(App.Instance.effectSceneCache);
-            temp.transform.localScale = Vector3.one;
-            temp.transform.localRotation = Quaternion.identity;
-            temp.raycastTarget = false;
+            icon = ui.AddComponent<RawImage>();
+            icon.transform.SetParent(App.Instance.effectSceneCache);
+            icon.transform.localScale = Vector3.one;
+            icon.transform.localRotation = Quaternion.identity;
+            icon.raycastTarget = false;
 
             // Only newly created icons get this size; reused icons keep whatever size they were
             // left with.
             rect.sizeDelta = new Vector2(88.4f, 88.4f);  // icon default size
         }
-        temp.texture = AssetLoader.GetTexture(path);
+        icon.texture = AssetLoader.GetTexture(path);
         // Texture and colour are reset on every reuse so a pooled icon shows no earlier tint.
-        temp.color = Color.white;
-        temp.gameObject.SetActive(true);
-        return temp;
+        icon.color = Color.white;
+        icon.gameObject.SetActive(true);
+        return icon;
     }
 
     public static void BackIcon(RawImage image)
@@ -46,21 +46,21 @@ public class EffectFactory
 
     public static RawImage MoveIcon(string path, Vector3 from, Vector3 to, float dt, VoidCallFunc onComplete = null)
     {
-        RawImage dstTemp = CreateIcon(path);
-        dstTemp.transform.position = from;
+        RawImage icon = CreateIcon(path);
+        icon.transform.position = from;
 
         // Each LockRound here is matched by UnLockRound only when the tween completes; a tween
         // killed early leaves the round locked.
         Story.curStory.LockRound();
-        dstTemp.transform.DOMove(to, dt, false).onComplete = () =>
+        icon.transform.DOMove(to, dt, false).onComplete = () =>
         {
             // The icon is pooled before the callback runs, so the returned reference should not be
             // used after completion.
-            BackIcon(dstTemp);
+            BackIcon(icon);
             Story.curStory.UnLockRound();
             onComplete?.Invoke();
         };
-        return dstTemp;
+        return icon;
     }
 
     /// <summary>

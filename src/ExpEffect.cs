@@ -34,13 +34,13 @@ public class ExpEffect : EffectBase {
         //向上弯曲
         //上挑还是下沉
         Vector3 mid = (from + to) / 2f;
-        float dst = Vector3.Distance(from, to);
+        float distance = Vector3.Distance(from, to);
         // The curve bulges sideways by a third of the distance, left or right with even odds. From
         // (0,0) to (0,6) the midpoint becomes (±2,3).
         if (Random.Range(0,100) < 50){
-            mid.x -= dst/3f;
+            mid.x -= distance/3f;
         } else {
-            mid.x += dst/3f;
+            mid.x += distance/3f;
         }
 
         expFly.Spline.ControlPoints[0].position = from;
