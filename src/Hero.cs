@@ -117,7 +117,7 @@ public class Hero : Actor
         attackMin = config.damange.start;
         attackMax = config.damange.end;
         tempDefence = config.defence;
-        hitRate = 1000;
+        hitRate = CommonUtil.RandRate;
         avoidRate = 0;
         hpRestore = config.hpRestore;
         stepRestore = config.stepResotre;
@@ -276,8 +276,7 @@ public class Hero : Actor
             {
                 int skillId = int.Parse(strs[i]);
                 HeroSkill sk = SkillFactory.Create(skillId) as HeroSkill;
-                int skCd = int.Parse(strs[i + 1]);
-                sk.cd = skCd;
+                sk.cd = int.Parse(strs[i + 1]);
                 int idx = int.Parse(strs[i + 2]);
                 SetSkillByIdx(idx, sk);
             }
@@ -354,10 +353,10 @@ public class Hero : Actor
     /// </summary>
     public override Skill GetSkill(int skid)
     {
-        Skill sk0 = base.GetSkill(skid);
-        if (sk0 != null)
+        Skill ownSkill = base.GetSkill(skid);
+        if (ownSkill != null)
         {
-            return sk0;
+            return ownSkill;
         }
         Cell skCell = Story.curStory.room.GetSkillCell(skid);
         if (skCell != null)
@@ -434,27 +433,27 @@ public class Hero : Actor
     //---------------------属性
     public override int CacAttributeValue(ActorAttributeChangeType actorAttributeChangeType, ActorAttributeOverrideType actorAttributeOverrideType = ActorAttributeOverrideType.eAddUp)
     {
-        int val = base.CacAttributeValue(actorAttributeChangeType, actorAttributeOverrideType);
-        int val2 = CacAttributeValueFromRoom(actorAttributeChangeType, actorAttributeOverrideType);
+        int ownValue = base.CacAttributeValue(actorAttributeChangeType, actorAttributeOverrideType);
+        int roomValue = CacAttributeValueFromRoom(actorAttributeChangeType, actorAttributeOverrideType);
         if (actorAttributeOverrideType == ActorAttributeOverrideType.eAddUp)
         {
-            return (val + val2);
+            return (ownValue + roomValue);
         }
         else if (actorAttributeOverrideType == ActorAttributeOverrideType.eMax)
         {
-            if (val2 > val)
+            if (roomValue > ownValue)
             {
-                val = val2;
+                ownValue = roomValue;
             }
-            return val;
+            return ownValue;
         }
         else if (actorAttributeOverrideType == ActorAttributeOverrideType.eMin)
         {
-            if (val2 < val)
+            if (roomValue < ownValue)
             {
-                val = val2;
+                ownValue = roomValue;
             }
-            return val;
+            return ownValue;
         }
         return 0;
     }
@@ -488,20 +487,20 @@ public class Hero : Actor
         Room room = Story.curStory.room;
         if (actorAttributeOverrideType == ActorAttributeOverrideType.eAddUp)
         {
-            int val = 0;
+            int total = 0;
             List<Cell> cells = room.AllCells();
             foreach (Cell cell in cells)
             {
                 if (cell.isOpened && cell.skill != null && !cell.disable)
                 {
-                    val += cell.skill.GetAttributeChangeValue(actorAttributeChangeType);
+                    total += cell.skill.GetAttributeChangeValue(actorAttributeChangeType);
                 }
             }
-            return val;
+            return total;
         }
         else if (actorAttributeOverrideType == ActorAttributeOverrideType.eMax)
         {
-            int val = 0;
+            int cellValue = 0;
             int maxVal = 0;
             List<Cell> cells = room.AllCells();
             foreach (Cell cell in cells)
@@ -509,10 +508,10 @@ public class Hero : Actor
                 Skill sk = cell.skill;
                 if (cell.isOpened && sk != null && !cell.disable)
                 {
-                    val = sk.GetAttributeChangeValue(actorAttributeChangeType);
-                    if (val > maxVal)
+                    cellValue = sk.GetAttributeChangeValue(actorAttributeChangeType);
+                    if (cellValue > maxVal)
                     {
-                        maxVal = val;
+                        maxVal = cellValue;
                     }
                 }
             }
@@ -520,7 +519,7 @@ public class Hero : Actor
         }
         else if (actorAttributeOverrideType == ActorAttributeOverrideType.eMin)
         {
-            int val = 0;
+            int cellValue = 0;
             int minVal = int.MaxValue;
             List<Cell> cells = room.AllCells();
             foreach (Cell cell in cells)
@@ -528,10 +527,10 @@ public class Hero : Actor
                 Skill sk = cell.skill;
                 if (cell.isOpened && sk != null && !cell.disable)
                 {
-                    val = sk.GetAttributeChangeValue(actorAttributeChangeType);
-                    if (val < minVal)
+                    cellValue = sk.GetAttributeChangeValue(actorAttributeChangeType);
+                    if (cellValue < minVal)
                     {
-                        minVal = val;
+                        minVal = cellValue;
                     }
                 }
             }
@@ -727,9 +726,9 @@ public class Hero : Actor
     /// </summary>
     public bool TryConsumeTuxi()
     {
-        int val = 1;
-        OnAttributeConsume(ActorAttributeChangeType.eTuxiRefuse, ref val);
-        if (val == 0)
+        int remaining = 1;
+        OnAttributeConsume(ActorAttributeChangeType.eTuxiRefuse, ref remaining);
+        if (remaining == 0)
         {
             return true;
         }

@@ -38,10 +38,10 @@ public class HeroActionClickCell : ActionBase
             }
         }
 
-        Cell heroCell = room.GetCell(idx);
+        Cell cell = room.GetCell(idx);
         Skill tSkill = room.GetSkill(idx);
         Monstor tMonstor = room.GetMonstor(idx);
-        if (heroCell.isOpened)
+        if (cell.isOpened)
         {
             if (tSkill != null)
             {
@@ -125,21 +125,21 @@ public class HeroActionClickCell : ActionBase
         }
         else
         {
-            if (heroCell.canOpen)
+            if (cell.canOpen)
             {
                 // Tapping a tagged unopened cell removes the tag instead of opening it; the flag
                 // clears 0.1 s later, after the effect starts.
-                if (heroCell.tag)
+                if (cell.tag)
                 {
                     EffectBase eff = EffectFactory.Create("Effect/prefabe/FX_Com_TagCancel");
-                    eff.position = heroCell.position;
+                    eff.position = cell.position;
                     eff.Play(true);
                     TimerUtil.SetTimeOut(0.1f, delegate (float dt) {
-                        heroCell.tag = false;
+                        cell.tag = false;
                     });
                     return ActionResult.SUCCESS;
                 }
-                return new ActionResult(new HeroActionOpenCell(heroCell));
+                return new ActionResult(new HeroActionOpenCell(cell));
             }
             else
             {

@@ -27,7 +27,7 @@ public class HeroActionOpenCell : ActionBase
 
         Story.curStory.RoundBegin();
         // Read before OpenCell, since opening may change this flag.
-        bool tunxi = _cell.isTransport;
+        bool isTransport = _cell.isTransport;
 
         //播放开格子特效
         CommonUtil.PlayOpenCellEffect(_cell.position, true);
@@ -37,7 +37,7 @@ public class HeroActionOpenCell : ActionBase
         Skill skill = Story.curStory.room.GetSkill(_cell.idx);
         if (monstor != null)
         {
-            if (tunxi)
+            if (isTransport)
             {
                 // On a transport cell the hero strikes first.
                 result = new ActionResult(new HeroActionAttackMonstor(monstor, true));
@@ -67,7 +67,7 @@ public class HeroActionOpenCell : ActionBase
         else if (skill != null)
         {
             // Item 30030 fires on the hero after 1 s under the same ambush rules as a monster.
-            if (!tunxi && skill.id == 30030 && !Story.curStory.hero.TryConsumeTuxi())
+            if (!isTransport && skill.id == CommonUtil.XianjinPropSkill && !Story.curStory.hero.TryConsumeTuxi())
             {
                 Story.curStory.LockRound();
                 TimerUtil.SetTimeOut(1.0f, delegate (float dt) {

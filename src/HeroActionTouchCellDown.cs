@@ -20,12 +20,11 @@ public class HeroActionTouchCellDown : ActionBase
     {
         if (Story.curStory.hero.SelectedSkill != null)
         {
-            // Despite the name this holds a Cell.
-            Cell room = Story.curStory.room.GetCell(idx);
-            if (room != Story.curStory.hero.SelectedSkill.cell)
+            Cell cell = Story.curStory.room.GetCell(idx);
+            if (cell != Story.curStory.hero.SelectedSkill.cell)
             {
                 AudioManager.PlayEffect("music/UI_Props");
-                Story.curStory.hero.SelectedSkill.target = room;
+                Story.curStory.hero.SelectedSkill.target = cell;
             }
             return ActionResult.SUCCESS;
         }

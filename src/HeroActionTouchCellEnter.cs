@@ -19,10 +19,10 @@ public class HeroActionTouchCellEnter : ActionBase
     {
         if (Story.curStory.hero.SelectedSkill != null)
         {
-            Cell room = Story.curStory.room.GetCell(idx);
-            if (room != Story.curStory.hero.SelectedSkill.cell)
+            Cell cell = Story.curStory.room.GetCell(idx);
+            if (cell != Story.curStory.hero.SelectedSkill.cell)
             {
-                Story.curStory.hero.SelectedSkill.target = room;
+                Story.curStory.hero.SelectedSkill.target = cell;
                 AudioManager.PlayEffect("music/UI_Props");
             }
             return ActionResult.SUCCESS;

@@ -88,25 +88,25 @@ public class HeroActionTouchCellUp : ActionBase {
 
             // Item 30013 dropped on item 30022 or a door triggers that item, with this item's cell
             // as its target.
-            if (room.DragSkill.id == 30013 && dstCell.isOpened)//通风管
+            if (room.DragSkill.id == CommonUtil.KeyPropSKillId && dstCell.isOpened)//通风管
             {
-                Skill dst = dstCell.skill;
-                if (dst != null)
+                Skill dstSkill = dstCell.skill;
+                if (dstSkill != null)
                 {
-                    if (dst.id == 30022)//空指示位置上是食肉花的情况
+                    if (dstSkill.id == CommonUtil.BoxPropSkillId)//空指示位置上是食肉花的情况
                     {
-                        dst.target = room.DragSkill.cell;
+                        dstSkill.target = room.DragSkill.cell;
                         room.DragSkill.isDraging = false;
                         room.DragSkill = null;
-                        return new ActionResult(new HeroActionUseSkill(dst));
+                        return new ActionResult(new HeroActionUseSkill(dstSkill));
                     }
 
-                    if (CommonUtil.IsDoor(dst.id))//空指示位置上是普通房门的情况
+                    if (CommonUtil.IsDoor(dstSkill.id))//空指示位置上是普通房门的情况
                     {
-                        dst.target = room.DragSkill.cell;
+                        dstSkill.target = room.DragSkill.cell;
                         room.DragSkill.isDraging = false;
                         room.DragSkill = null;
-                        return new ActionResult(new HeroActionUseSkill(dst));
+                        return new ActionResult(new HeroActionUseSkill(dstSkill));
                     }
                 }
             }

@@ -45,8 +45,8 @@ public class HeroSkill : Skill
                     Debug.LogError("Hero GetSkillIdx not found with id = " + id);
                     return Vector3.zero;
                 }
-                var skill = App.Instance.pageGame.GetSkillSlot(idx);
-                return skill.transform.position;
+                var slot = App.Instance.pageGame.GetSkillSlot(idx);
+                return slot.transform.position;
             }
         }
     }
@@ -72,8 +72,8 @@ public class HeroSkill : Skill
                     Debug.LogError("Hero GetSkillIdx not found with id = " + id);
                     return null;
                 }
-                var skill = App.Instance.pageGame.GetSkillSlot(idx);
-                return skill.content.transform;
+                var slot = App.Instance.pageGame.GetSkillSlot(idx);
+                return slot.content.transform;
             }
 
 
@@ -141,11 +141,11 @@ public class HeroSkill : Skill
         EffectBase effect = EffectFactory.Create("Effect/SkillCdAnim");
         effect.position = position;
         effect.Play(true);
-        SpriteAnimator at = effect.transform.GetChild(0).GetComponent<SpriteAnimator>();
-        at.Reset(isReverse);
-        at.Play();
+        SpriteAnimator animator = effect.transform.GetChild(0).GetComponent<SpriteAnimator>();
+        animator.Reset(isReverse);
+        animator.Play();
         skillTransform.localScale = Vector3.zero;
-        at.FinishEvent = delegate
+        animator.FinishEvent = delegate
         {
             effect.Back();
             skillTransform.localScale = Vector3.one;

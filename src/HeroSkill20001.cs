@@ -27,8 +27,8 @@ public class HeroSkill20001 : HeroSkill
 
         // Refuses use, with a tip, when no unopened empty cell exists, so the cost is never paid
         // for no effect.
-        Cell idx = Story.curStory.room.RandomCellWithNotOpened(Room.CellContentType.eNone);
-        if (idx == null)
+        Cell emptyCell = Story.curStory.room.RandomCellWithNotOpened(Room.CellContentType.eNone);
+        if (emptyCell == null)
         {
             CommonUtil.ShowFlyTips(LanguageConfig.Language(70033));
             return false;
@@ -44,14 +44,14 @@ public class HeroSkill20001 : HeroSkill
         // picked more than once and fewer than param[0] distinct cells may open.
         for (int i = 0; i < config.param[0]; i++)
         {
-            Cell idx = Story.curStory.room.RandomCellWithNotOpened(Room.CellContentType.eNone);
-            if (idx != null)
+            Cell emptyCell = Story.curStory.room.RandomCellWithNotOpened(Room.CellContentType.eNone);
+            if (emptyCell != null)
             {
-                EffectBase effect = OnCustomEffect(0, idx.position);
+                EffectBase effect = OnCustomEffect(0, emptyCell.position);
                 effect.onComplete = delegate
                 {
-                    Story.curStory.room.OpenCellWithNotAutoChangeDoor(idx, checkTransport: true);
-                    CommonUtil.PlayOpenCellEffect(idx.position);
+                    Story.curStory.room.OpenCellWithNotAutoChangeDoor(emptyCell, checkTransport: true);
+                    CommonUtil.PlayOpenCellEffect(emptyCell.position);
                 };
             }
         }

@@ -35,8 +35,8 @@ public class HeroSkill20002 : HeroSkill
         // it turns out empty.
         if (target.isOpened)
         {
-            Monstor idx = room.GetMonstor(target.idx);
-            if (idx == null)
+            Monstor monstor = room.GetMonstor(target.idx);
+            if (monstor == null)
             {
                 return false;
             }

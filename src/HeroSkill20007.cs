@@ -23,33 +23,33 @@ public class HeroSkill20007 : HeroSkill
         Room room = Story.curStory.room;
 
         // 优先全黑 怪物洞口
-        Cell idx = room.RandomCellWithNotOpened(Room.CellContentType.eMonstor);
-        if (idx == null)
+        Cell pick = room.RandomCellWithNotOpened(Room.CellContentType.eMonstor);
+        if (pick == null)
         {
             // 随机 传送未开
-            idx = room.RandomCellWithTransport(Room.CellContentType.eMonstor);
-            if (idx == null)
+            pick = room.RandomCellWithTransport(Room.CellContentType.eMonstor);
+            if (pick == null)
             {
                 // 随机 开 怪
-                idx = room.RandomCellWithOpened(Room.CellContentType.eMonstor);
+                pick = room.RandomCellWithOpened(Room.CellContentType.eMonstor);
             }
         }
         else
         {
             // Only a hidden pick is marked as transport, so it can later open without the door
             // delay.
-            idx.isTransport = true;
+            pick.isTransport = true;
         }
 
-        if (idx != null)
+        if (pick != null)
         {
-            Monstor m = room.GetMonstor(idx.idx);
+            Monstor m = room.GetMonstor(pick.idx);
             if (m != null)
             {
                 m.AddBuff(config.param[0]);
             }
 
-            OnCustomEffect(0, idx.position);
+            OnCustomEffect(0, pick.position);
         }
     }
 

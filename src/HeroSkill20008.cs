@@ -27,8 +27,8 @@ public class HeroSkill20008 : HeroSkill
         if (oldTarget != null)
         {
 
-            List<Cell> ret = GetTargetCells(oldTarget);
-            foreach (var item in ret)
+            List<Cell> cells = GetTargetCells(oldTarget);
+            foreach (var item in cells)
             {
                 item.isHightLighted = false;
             }
@@ -36,8 +36,8 @@ public class HeroSkill20008 : HeroSkill
         if (newTarget != null)
         {
 
-            List<Cell> ret = GetTargetCells(newTarget);
-            foreach (var item in ret)
+            List<Cell> cells = GetTargetCells(newTarget);
+            foreach (var item in cells)
             {
                 item.isHightLighted = true;
             }
@@ -49,8 +49,8 @@ public class HeroSkill20008 : HeroSkill
         base.OnUse(actor);
 
         Room room = Story.curStory.room;
-        List<Cell> ret = GetTargetCells(target);
-        foreach (var item in ret)
+        List<Cell> cells = GetTargetCells(target);
+        foreach (var item in cells)
         {
             // Highlight is cleared before opening, since the target won't change after use.
             item.isHightLighted = false;

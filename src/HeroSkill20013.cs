@@ -66,12 +66,12 @@ public class HeroSkill20013 : HeroSkill
             Story.curStory.UnLockRound();
             room.OpenCell(targ,checkTransport: true);
             CommonUtil.PlayOpenCellEffect(targ.position);
-            Monstor(targ);
+            StrikeAndMove(targ);
         });
 
     }
 
-    void Monstor(Cell targ)
+    void StrikeAndMove(Cell targ)
     {
         Room room = Story.curStory.room;
         Monstor monstor = room.GetMonstor(targ.idx);
@@ -86,21 +86,21 @@ public class HeroSkill20013 : HeroSkill
                 if (!monstor.IsRefuseDBuff())
                 {
                     // Prefers an unopened empty cell and falls back to an opened empty one.
-                    Cell idx = room.RandomCellWithNotOpened(Room.CellContentType.eNone);
-                    if (idx == null)
+                    Cell dest = room.RandomCellWithNotOpened(Room.CellContentType.eNone);
+                    if (dest == null)
                     {
-                        idx = room.RandomCellWithOpened(Room.CellContentType.eNone);
+                        dest = room.RandomCellWithOpened(Room.CellContentType.eNone);
                     }
-                    if (idx != null)
+                    if (dest != null)
                     {
-                        monstor.Move(targ, idx, 0.5f, delegate
+                        monstor.Move(targ, dest, 0.5f, delegate
                         {
                             // On landing in a hidden cell, each opened neighbour's monster count
                             // goes up by one, so the numbers shown stay true.
-                            if (!idx.isOpened)
+                            if (!dest.isOpened)
                             {
-                                List<Cell> wait2 = room.GetNBCells8(idx);
-                                foreach (var it in wait2)
+                                List<Cell> neighbours = room.GetNBCells8(dest);
+                                foreach (var it in neighbours)
                                 {
                                     if (it.isOpened)
                                     {

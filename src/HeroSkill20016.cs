@@ -21,33 +21,33 @@ public class HeroSkill20016 : HeroSkill
     {
         base.OnUse(actor);
         Room room = Story.curStory.room;
-        int num = config.param[0];
-        int idxCdx = 0;
+        int remaining = config.param[0];
+        int scheduled = 0;
         // Each cell is removed after it is picked, so none repeats. The loop stops early when
         // cells run out.
         List<Cell> all = room.AllCellWithNotOpened(Room.CellContentType.eNotNone);
 
-        while (num > 0 && all.Count > 0)
+        while (remaining > 0 && all.Count > 0)
         {
-            num--;
-            int num2 = Random.Range(0, all.Count);
-            Cell idx = all[num2];
-            all.RemoveAt(num2);
-            if (idx != null)
+            remaining--;
+            int pick = Random.Range(0, all.Count);
+            Cell chosen = all[pick];
+            all.RemoveAt(pick);
+            if (chosen != null)
             { 
                 Story.curStory.LockRound();
                 // The effects are staggered 0.5 s apart. Each one holds its own round lock until
                 // it fires.
-                TimerUtil.SetTimeOut((0.5f * idxCdx), delegate (float dt)
+                TimerUtil.SetTimeOut((0.5f * scheduled), delegate (float dt)
                 {
                     Story.curStory.UnLockRound();
-                    idx.isTransport = true;
-                    OnCustomEffect(0, idx.position);
+                    chosen.isTransport = true;
+                    OnCustomEffect(0, chosen.position);
 
                 });
 
 
-                idxCdx++;
+                scheduled++;
 
             }
 

@@ -31,8 +31,8 @@ public class HeroSkill20019 : HeroSkill
             return;
         }
         // Assumes the killed actor is a monster, because its cell is read.
-        Monstor onceAttackedMonstor = to as Monstor;
-        Story.curStory.hero.AddBloodTop(config.param[0], onceAttackedMonstor.cell);
+        Monstor killedMonstor = to as Monstor;
+        Story.curStory.hero.AddBloodTop(config.param[0], killedMonstor.cell);
         cd = config.cd;
         OnCDAnimator( false);
 

@@ -16,21 +16,21 @@ public class HeroSkill20201 : HeroSkill
     {
         base.OnRoomBegin();
         List<int> allId = new List<int>(config.param);
-        int num = allId[0];
+        int count = allId[0];
         allId.RemoveAt(0);
         // Picks without repeats, and stops on an empty pool or when no empty cell is left.
-        while (num > 0 && allId.Count > 0)
+        while (count > 0 && allId.Count > 0)
         {
-            Cell idx = Story.curStory.room.RandomCellWithOpened(Room.CellContentType.eNone);
-            if (idx == null)
+            Cell emptyCell = Story.curStory.room.RandomCellWithOpened(Room.CellContentType.eNone);
+            if (emptyCell == null)
             {
                 break;
             }
-            int num2 = Random.Range(0, allId.Count);
-            idx.skill = SkillFactory.Create(allId[num2]);
-            Story.curStory.room.AddBeginSkill(idx.skill);
-            allId.RemoveAt(num2);
-            num--;
+            int pick = Random.Range(0, allId.Count);
+            emptyCell.skill = SkillFactory.Create(allId[pick]);
+            Story.curStory.room.AddBeginSkill(emptyCell.skill);
+            allId.RemoveAt(pick);
+            count--;
 
         }
     }

@@ -17,8 +17,8 @@ public class HeroSkill20202 : HeroSkill
     public override bool CanUse(Actor actor)
     {
         // This check runs before the base check, so the tip still shows when no empty cell exists.
-        Cell idx = Story.curStory.room.RandomCellWithOpened(Room.CellContentType.eNone);
-        if (idx == null)
+        Cell emptyCell = Story.curStory.room.RandomCellWithOpened(Room.CellContentType.eNone);
+        if (emptyCell == null)
         {
             CommonUtil.ShowFlyTips(LanguageConfig.Language(70032));
             return false;
@@ -33,22 +33,22 @@ public class HeroSkill20202 : HeroSkill
 
         // A second random pick, separate from the one in CanUse. Non-null relies on that earlier
         // check with nothing changed in between.
-        Cell idx = Story.curStory.room.RandomCellWithOpened(Room.CellContentType.eNone);
+        Cell emptyCell = Story.curStory.room.RandomCellWithOpened(Room.CellContentType.eNone);
         Skill sk = SkillFactory.Create(config.param[0]);
 
-        Vector3 viewDst = idx.position;
+        Vector3 viewDst = emptyCell.position;
 
-        RawImage dstTemp = EffectFactory.CreateIcon(sk.config.icon);
-        dstTemp.transform.position = viewDst;
+        RawImage icon = EffectFactory.CreateIcon(sk.config.icon);
+        icon.transform.position = viewDst;
         Story.curStory.LockRound();
         // The icon shrinks from 2x to 1x over 0.2 s, and the skill is set on the cell only when
         // that finishes.
-        dstTemp.transform.localScale = Vector3.one * 2;
-        dstTemp.transform.DOScale(1, 0.2f).onComplete
+        icon.transform.localScale = Vector3.one * 2;
+        icon.transform.DOScale(1, 0.2f).onComplete
      = delegate ()
      {
-         Story.curStory.room.SetSkill(idx,sk);
-         EffectFactory.BackIcon(dstTemp);
+         Story.curStory.room.SetSkill(emptyCell,sk);
+         EffectFactory.BackIcon(icon);
          // The lock is held for the whole tween.
          Story.curStory.UnLockRound();
          CommonUtil.PlayOpenCellEffect(viewDst);
