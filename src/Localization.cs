@@ -80,8 +80,8 @@ public class Localization : ScheduleItemBase
             // new text from GetText in their own OnEnable.
             foreach (KeyValuePair<string, List<LocalizedBase>> kvp in registerTextMap)
             {
-                List<LocalizedBase> halfList = kvp.Value;
-                foreach (LocalizedBase lText in halfList)
+                List<LocalizedBase> registered = kvp.Value;
+                foreach (LocalizedBase lText in registered)
                 {
                     if (lText.isActiveAndEnabled)
                     {
@@ -188,12 +188,12 @@ public class Localization : ScheduleItemBase
     {
         if (registerTextMap.ContainsKey(LanId))
         {
-            List<LocalizedBase> halfList = registerTextMap[LanId];
-            if (halfList.Contains(localtext))
+            List<LocalizedBase> registered = registerTextMap[LanId];
+            if (registered.Contains(localtext))
             {
                 return;
             }
-            halfList.Add(localtext);
+            registered.Add(localtext);
             // A new element gets text immediately only if the id is already in the table;
             // otherwise it keeps whatever OnEnable set.
             if (textMap.ContainsKey(LanId))
@@ -218,12 +218,12 @@ public class Localization : ScheduleItemBase
     {
         if (registerImageMap.ContainsKey(LanId))
         {
-            List<LocalizedImage> halfList = registerImageMap[LanId];
-            if (halfList.Contains(localImage))
+            List<LocalizedImage> registered = registerImageMap[LanId];
+            if (registered.Contains(localImage))
             {
                 return;
             }
-            halfList.Add(localImage);
+            registered.Add(localImage);
             if (imageMap.ContainsKey(LanId))
             {
                 localImage.SetImage(imageMap[LanId]);
@@ -328,10 +328,10 @@ public class Localization : ScheduleItemBase
                 imageMap[id] = spr;
                 if (registerImageMap.ContainsKey(id))
                 {
-                    List<LocalizedImage> halfList = registerImageMap[id];
-                    foreach (LocalizedImage lText in halfList)
+                    List<LocalizedImage> registered = registerImageMap[id];
+                    foreach (LocalizedImage lImage in registered)
                     {
-                        lText.SetImage(spr);
+                        lImage.SetImage(spr);
                     }
                 }
                 removeList.Add(kvp.Key);

@@ -75,8 +75,7 @@ public class MessageAggregator<T>
 		{
 			// Only types with a live handler are queued; publishing with no subscriber drops the
 			// message.
-			var pair = new KeyValuePair<MessageHandler<T>, KeyValuePair<object,MessageArgs<T>>>(_messages[(int) _monitorType],new KeyValuePair<object, MessageArgs<T>>(sender,args));
-			_messagesNeedSend.Add(pair);
+			_messagesNeedSend.Add(new KeyValuePair<MessageHandler<T>, KeyValuePair<object,MessageArgs<T>>>(_messages[(int) _monitorType],new KeyValuePair<object, MessageArgs<T>>(sender,args)));
 		}
 	}
 	/// <summary>

@@ -104,7 +104,7 @@ public class Monstor : Actor
         attackMax = config.damange.end;
         tempDefence = config.defence;
         dieExp = config.exp;
-        hitRate = 1000;
+        hitRate = CommonUtil.RandRate;
         avoidRate = 0;
         // Only the first configured effect is spawned.
         if (config.effects.Length > 0)
@@ -189,10 +189,10 @@ public class Monstor : Actor
             // config.drop holds threshold/skillId pairs in ascending order, and the first
             // threshold above the roll wins. With a roll of 0..1000 and drop {300, 5, 700, 6}, a
             // roll of 450 drops skill 6, and a roll of 800 drops nothing.
-            int val1 = Random.Range(0, 1001);
+            int roll = Random.Range(0, 1001);
             for (int i = 0; i < config.drop.Length; i += 2)
             {
-                if (val1 < config.drop[i])
+                if (roll < config.drop[i])
                 {
                     Skill skill = SkillFactory.Create(config.drop[i + 1]);
                     Story.curStory.room.SetSkill(cell, skill);
@@ -239,7 +239,7 @@ public class Monstor : Actor
         //掉落物品,特效什么。。
         Drop();
         //死亡特效
-        if (id == 1056)
+        if (id == CommonUtil.BossMonstorId)
         {
             Story.curStory.hasBoss = false;
             EffectBase effect = EffectFactory.Create("Effect/prefabe/FX_Com_BossDead");
@@ -286,7 +286,7 @@ public class Monstor : Actor
     public bool CanLockCell() 
     {
         // Locking requires the monster to be enabled and to have skill 10017.
-        return enable && GetSkill(10017) != null;
+        return enable && GetSkill(CommonUtil.MonstorLockCellSkillId) != null;
     }
     public void Enable()
     {
@@ -328,7 +328,7 @@ public class Monstor : Actor
         // The room slot is emptied immediately, but the monster is placed in the target cell only
         // when the tween finishes. While it moves it occupies neither cell.
         Story.curStory.room.SetMonstor(from, null);
-        RawImage icon = Move(from.position, to.position, dt, ()=>
+        return Move(from.position, to.position, dt, ()=>
         {
             Story.curStory.room.SetMonstor(to, this);
             if (onComplete != null)
@@ -336,17 +336,16 @@ public class Monstor : Actor
                 onComplete();
             }
         });
-        return icon;
     }
     public RawImage Move(Vector3 from, Vector3 to, float dt, VoidCallFunc onComplete = null)
     {
-        RawImage dstTemp = EffectFactory.CreateIcon(config.icon);
-        dstTemp.transform.position = from;
+        RawImage icon = EffectFactory.CreateIcon(config.icon);
+        icon.transform.position = from;
         // The round stays locked until the tween completes, so game turns wait for the animation.
         Story.curStory.LockRound();
-        dstTemp.transform.DOMove(to, dt).onComplete = () =>
+        icon.transform.DOMove(to, dt).onComplete = () =>
         {
-            EffectFactory.BackIcon(dstTemp);
+            EffectFactory.BackIcon(icon);
             Story.curStory.UnLockRound();
             if (onComplete != null)
             {
@@ -371,7 +370,7 @@ public class Monstor : Actor
             buff.OnMoveBegin(from, to, dt);
         }
         AudioManager.PlayEffect("music/UI_Floor");
-        return dstTemp;
+        return icon;
     }
     public override void OnBloodAdd(int val)
     {

@@ -7,7 +7,7 @@ using UnityEngine;
 /// </summary>
 public class MonstorSkill : Skill
 {
-    private Monstor _m;
+    private Monstor _monstor;
     public MonstorSkill(int id)
         : base(id)
     {
@@ -18,13 +18,13 @@ public class MonstorSkill : Skill
 
     public Monstor monstor
     {
-        get { return _m; }
+        get { return _monstor; }
         // Setting the monster also sets host and cell, so it must not be null.
         set
         {
-            _m = value;
+            _monstor = value;
             host = value;
-            cell = _m.cell;
+            cell = _monstor.cell;
         }
     }
 
@@ -51,8 +51,8 @@ public class MonstorSkill : Skill
         {
             return;
         }
-        List<Cell> nb9 = Story.curStory.room.GetNBCells8(curCell);
-        foreach (var item in nb9)
+        List<Cell> neighbours = Story.curStory.room.GetNBCells8(curCell);
+        foreach (var item in neighbours)
         {
             item.IsDirty = true;
         }

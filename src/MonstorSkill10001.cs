@@ -25,12 +25,12 @@ public class MonstorSkill10001 : MonstorSkill
         if (CommonUtil.IsRandomHit(config.param[0]))
         {
             Room room = Story.curStory.room;
-            Monstor newm = Monstor.Create(monstor.id);
-            Cell cw = Story.curStory.room.RandomCellWithOpened(Room.CellContentType.eNone);
-            if (cw != null)
+            Monstor clone = Monstor.Create(monstor.id);
+            Cell freeCell = Story.curStory.room.RandomCellWithOpened(Room.CellContentType.eNone);
+            if (freeCell != null)
             {
-                room.SetMonstor(cw, newm);
-                OnCustomEffect(0, cw.position);
+                room.SetMonstor(freeCell, clone);
+                OnCustomEffect(0, freeCell.position);
             }
         }
     }

@@ -40,8 +40,8 @@ public class MonstorSkill10004 : MonstorSkill
         }
         Room room = Story.curStory.room;
         // 移动怪
-        Cell idx = Story.curStory.room.RandomCellWithOpened(Room.CellContentType.eNone);
-        if (idx == null)
+        Cell dest = Story.curStory.room.RandomCellWithOpened(Room.CellContentType.eNone);
+        if (dest == null)
         {
             return;
         }
@@ -49,18 +49,18 @@ public class MonstorSkill10004 : MonstorSkill
         // The old cell is cleared before the move.
         room.SetMonstor(monstor.cell, null);
         Story.curStory.LockRound();
-        monstor.Move(monstor.cell, idx,0.5f,delegate
+        monstor.Move(monstor.cell, dest,0.5f,delegate
         {
             // 移动到新地点完成
-            List<Cell> nb9 = room.GetNBCells8(idx);
-            foreach (var item in nb9)
+            List<Cell> neighbours = room.GetNBCells8(dest);
+            foreach (var item in neighbours)
             {
                 Skill s = room.GetSkill(item.idx);
                 if (s != null)
                 {
                     // After landing, opened neighbour cells holding skill 30030 are used on this
                     // monster.
-                    if (s.id == 30030)
+                    if (s.id == CommonUtil.XianjinPropSkill)
                     {
                         if (item.isOpened)
                         {

@@ -30,8 +30,8 @@ public class MonstorSkill10007 : MonstorSkill
         {
             return;
         }
-        Cell idx = Story.curStory.room.RandomCellWithNotOpened(Room.CellContentType.eNone);
-        if (idx == null)
+        Cell dest = Story.curStory.room.RandomCellWithNotOpened(Room.CellContentType.eNone);
+        if (dest == null)
         {
             return;
         }
@@ -41,18 +41,18 @@ public class MonstorSkill10007 : MonstorSkill
         // Two locks are taken, one for the move and one for the fade, and each is released by its
         // own callback.
         Story.curStory.LockRound();
-        RawImage after = monstor.Move(monstor.cell, idx, 0.5f, delegate
+        RawImage icon = monstor.Move(monstor.cell, dest, 0.5f, delegate
         {
             Story.curStory.UnLockRound();
         });
         Story.curStory.LockRound();
-        after.DOFade(0, 0.2f).onComplete = delegate
+        icon.DOFade(0, 0.2f).onComplete = delegate
         {
             Story.curStory.UnLockRound();
         };
         //自动赠送一个怪物
-        List<Cell> nb9 = room.GetNBCells8(idx);
-        foreach (var item in nb9)
+        List<Cell> neighbours = room.GetNBCells8(dest);
+        foreach (var item in neighbours)
         {
             if (item.isOpened)
             {

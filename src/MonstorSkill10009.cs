@@ -51,15 +51,15 @@ public class MonstorSkill10009 : MonstorSkill
                 }
 
                 var viewDst = App.Instance.pageScene.GetViewCell(dstCell);
-                var dstTemp = EffectFactory.CreateIcon(monstor.config.icon);
-                dstTemp.transform.position = viewSrc.transform.position;
+                var icon = EffectFactory.CreateIcon(monstor.config.icon);
+                icon.transform.position = viewSrc.transform.position;
                 // Each flight holds the round lock until its clone is placed; the lock is taken
                 // once per clone.
                 Story.curStory.LockRound();
-                dstTemp.transform.DOMove(viewDst.transform.position, 0.5f).OnComplete(() =>
+                icon.transform.DOMove(viewDst.transform.position, 0.5f).OnComplete(() =>
                 {
                     room.SetMonstor(dstCell, clone);
-                    EffectFactory.BackIcon(dstTemp);
+                    EffectFactory.BackIcon(icon);
                     Story.curStory.UnLockRound();
                 });
             }

@@ -21,9 +21,9 @@ public class MonstorSkill10011 : MonstorSkill
         base.OnAttackToEnd(attackTo);
         if (monstor.isTuxi)
         {
-            var tmp = 1.0f * Story.curStory.gold * config.param[0] / 1000;
+            var share = 1.0f * Story.curStory.gold * config.param[0] / 1000;
             // Rounding up means any nonzero rate on nonzero gold takes at least one.
-            Story.curStory.gold -= Mathf.CeilToInt(tmp);
+            Story.curStory.gold -= Mathf.CeilToInt(share);
             App.Instance.pageGame.OnGoldUpdate(Story.curStory.gold);
             AudioManager.PlayEffect("music/UI_GoldPick");
             var src = App.Instance.pageGame.goldIcon.position;

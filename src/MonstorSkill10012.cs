@@ -20,25 +20,25 @@ public class MonstorSkill10012 : MonstorSkill
     public override void OnAttackToEnd(Actor attackTo)
     {
         base.OnAttackToEnd(attackTo);
-        Hero Hero = Story.curStory.hero;
+        Hero hero = Story.curStory.hero;
         if (monstor.isTuxi)
         {
             var room = Story.curStory.room;
-            var openedCells = room.AllCellWithNotOpened();
+            var dropCells = room.AllCellWithNotOpened();
             // With fewer than two unopened cells, opened cells are added to the pool as well.
-            if (openedCells.Count < 2)
+            if (dropCells.Count < 2)
             {
                 //没有未开启的随机取已开启的
-                var closedCells = room.AllCellWithOpened();
-                foreach (var c in closedCells)
+                var openedCells = room.AllCellWithOpened();
+                foreach (var c in openedCells)
                 {
-                    openedCells.Add(c);
+                    dropCells.Add(c);
                 }
             }
 
-            var allSkills = Hero.GetAllSkills();
+            var allSkills = hero.GetAllSkills();
 
-            var ownSkills = new List<Skill>();
+            var takenSkills = new List<Skill>();
             // The loop stops early when the hero has no skills left or no cell remains, so it may
             // take fewer than param[0].
             for (int i = 0; i < config.param[0]; i++)
@@ -48,37 +48,37 @@ public class MonstorSkill10012 : MonstorSkill
                     break;
                 }
 
-                if (openedCells.Count == 0)
+                if (dropCells.Count == 0)
                 {
                     break;
                 }
 
-                var dstIdx = Random.Range(0, openedCells.Count);
-                var idxDst = openedCells[dstIdx];
-                openedCells.RemoveAt(dstIdx);
+                var dstIdx = Random.Range(0, dropCells.Count);
+                var dstCell = dropCells[dstIdx];
+                dropCells.RemoveAt(dstIdx);
 
                 //玩家拥有技能
                 var skIdx = Random.Range(0, allSkills.Count);
                 var sk = allSkills[skIdx];
                 // The slot index has to be read before RemoveSkill, so the flying icon can start
                 // from the right UI slot.
-                var src = Hero.GetSkillIdx(sk);
+                var slotIdx = hero.GetSkillIdx(sk);
                 allSkills.RemoveAt(skIdx);
-                ownSkills.Add(sk);
-                Hero.RemoveSkill(sk);
-                var viewSk = App.Instance.pageGame.GetSkillSlot(src);
-                var viewDst = App.Instance.pageScene.GetViewCell(idxDst);
+                takenSkills.Add(sk);
+                hero.RemoveSkill(sk);
+                var viewSk = App.Instance.pageGame.GetSkillSlot(slotIdx);
+                var viewDst = App.Instance.pageScene.GetViewCell(dstCell);
 
-                var dstTemp = EffectFactory.CreateIcon(sk.config.icon);
-                dstTemp.transform.position = viewSk.transform.position;
+                var icon = EffectFactory.CreateIcon(sk.config.icon);
+                icon.transform.position = viewSk.transform.position;
                 // Each flying skill holds the round lock until it is placed on its cell.
                 Story.curStory.LockRound();
-                dstTemp.transform.DOMove(viewDst.transform.position, 0.5f).OnComplete(() =>
+                icon.transform.DOMove(viewDst.transform.position, 0.5f).OnComplete(() =>
                 {
-                    dstTemp.DOFade(0, 0.2f).OnComplete(() =>
+                    icon.DOFade(0, 0.2f).OnComplete(() =>
                     {
-                        room.SetSkill(idxDst, sk);
-                        EffectFactory.BackIcon(dstTemp);
+                        room.SetSkill(dstCell, sk);
+                        EffectFactory.BackIcon(icon);
                         Story.curStory.UnLockRound();
                     });
                 });

@@ -22,8 +22,7 @@ public class MonstorSkill10014 : MonstorSkill
         if (monstor.isTuxi)
         {
             //吸取血量
-            var tmp = 1.0f * attackTo.bloodValue * config.param[0] / 1000;
-            var bloodVal = Mathf.CeilToInt(tmp);
+            var bloodVal = Mathf.CeilToInt(1.0f * attackTo.bloodValue * config.param[0] / 1000);
             attackTo.bloodValue -= bloodVal;
             Story.curStory.LockRound();
             EffectBase eft = OnCustomEffect(0, App.Instance.pageGame.bloodIcon.position);

@@ -61,7 +61,7 @@ public class MonstorSkill10016 : MonstorSkill
             foreach (var cell in nb8Cells)
             {
                 var skill = room.GetSkill(cell.idx);
-                if (skill != null && skill.id == 30030 && cell.isOpened)
+                if (skill != null && skill.id == CommonUtil.XianjinPropSkill && cell.isOpened)
                 {
                     skill.OnUse(monstor);
                 }
@@ -78,16 +78,16 @@ public class MonstorSkill10016 : MonstorSkill
     /// Only opened, non-hole cells with no skill, no monster and no place on the path are
     /// candidates.
     /// </summary>
-    List<Cell> GetTargetCells(Cell targt, ref List<Cell> hasPath)
+    List<Cell> GetTargetCells(Cell fromCell, ref List<Cell> pathSoFar)
     {
         var targets = new List<Cell>();
         var room = Story.curStory.room;
-        var nbCells = room.GetNBCells4(targt);
+        var nbCells = room.GetNBCells4(fromCell);
         foreach (var cell in nbCells)
         {
             if (cell.isOpened && !cell.IsHoll
                 && room.GetSkill(cell.idx) == null && room.GetMonstor(cell.idx) == null
-                && !hasPath.Contains(cell))
+                && !pathSoFar.Contains(cell))
             {
                 targets.Add(cell);
             }

@@ -49,16 +49,16 @@ public class MonstorSkill10017 : MonstorSkill
             if (!nbCell.isOpened)
             {
                 var nb4Cells = Story.curStory.room.GetNBCells4(nbCell);
-                var flag = true;
+                var noneOpened = true;
                 foreach (var nb4Cell in nb4Cells)
                 {
                     if (nb4Cell.isOpened)
                     {
-                        flag = false;
+                        noneOpened = false;
                         break;
                     }
                 }
-                if (flag)
+                if (noneOpened)
                 {
                     nbCell.canOpen = false;
                 }

@@ -51,7 +51,7 @@ public class MonstorSkill10020 : MonstorSkill
         monstor.PhysicalAttackBegin(Story.curStory.hero, config.param[0], false);
         var viewCell = App.Instance.pageScene.GetViewCell(monstor.cell);
         // The projectile aims at the cell holding skill 30023, so that cell has to exist.
-        var dstCell = Story.curStory.room.GetSkillCell(30023);
+        var dstCell = Story.curStory.room.GetSkillCell(CommonUtil.OpenedNextRoomPropSkillId);
         var from = monstor.cell.position;
         var to = dstCell.position;
         viewCell.PlayMonstorAttack(delegate { });
@@ -62,8 +62,7 @@ public class MonstorSkill10020 : MonstorSkill
         rotRoot.localEulerAngles = new Vector3(0, 0, Vector3.SignedAngle(Vector3.up, to - from, Vector3.forward));
         eft.transform.DOMove(to, 0.06f * Vector2.Distance(from, to)).OnComplete(() =>
         {
-            var hit = App.Instance.pageScene.GetViewCell(dstCell);
-            hit.PlayMonstorAttackDamage(monstor.attackTempOnceDamage);
+            App.Instance.pageScene.GetViewCell(dstCell).PlayMonstorAttackDamage(monstor.attackTempOnceDamage);
             eft.Back();
         });
 

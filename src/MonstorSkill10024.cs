@@ -30,8 +30,7 @@ public class MonstorSkill10024 : MonstorSkill
                 EffectFactory.MoveIcon(skill.config.icon, monstor.cell.position, cell.position, 0.3f, delegate
                 {
                     Story.curStory.room.SetSkill(cell, skill);
-                    var viewCell = App.Instance.pageScene.GetViewCell(cell);
-                    viewCell.PlayDrop(skill);
+                    App.Instance.pageScene.GetViewCell(cell).PlayDrop(skill);
                     CommonUtil.PlayOpenCellEffect(cell.position);
 
                 });
@@ -41,8 +40,7 @@ public class MonstorSkill10024 : MonstorSkill
         {
             var skill = SkillFactory.Create(config.param[0]);
             Story.curStory.room.SetSkill(monstor.cell, skill);
-            var dst = App.Instance.pageScene.GetViewCell(monstor.cell);
-            dst.PlayDrop(skill);
+            App.Instance.pageScene.GetViewCell(monstor.cell).PlayDrop(skill);
         }
     }
 }
