@@ -66,8 +66,7 @@ public class PageDie : Page
     public override void OnOpen()
     {
         base.OnOpen();
-        string depthStr = "STAGE "+Story.curStory.depth;
-        continueDepth.text = depthStr;
+        continueDepth.text = "STAGE "+Story.curStory.depth;
         continueTitle.text = "CONTINUE?";
         continueDesc.text = "Revive Using The Point?";
         ShowRevive();
@@ -124,8 +123,7 @@ public class PageDie : Page
         // Sums per-floor experience; example: depth 4 gives exp of floors 3, 2 and 1.
         while (depth>0)
         {
-            var config = RoomDepthExpConfig.Get(depth);
-            depthExp += (uint) config.exp;
+            depthExp += (uint) RoomDepthExpConfig.Get(depth).exp;
             depth--;
         }
         
@@ -270,8 +268,7 @@ public class PageDie : Page
     void Update()
     {
         if (!run) return;
-        var tConfig = HeroExpConfig.Get(dstLevel);
-        var tExp = tConfig.exp;
+        var tExp = HeroExpConfig.Get(dstLevel).exp;
         float tVal = 1.0f;
         if (tExp>0)
         {
@@ -341,8 +338,8 @@ public class PageDie : Page
     {
         int level = srcLevel;
 
-        int exp = (int) (goldExp+depthExp);
-        int srcEx = srcExp+exp;
+        int gainedExp = (int) (goldExp+depthExp);
+        int leftExp = srcExp+gainedExp;
         int upExp = 0;
         // Spends experience level by level, adding each level's reward; reaching a level with exp
         // 0 stops and discards leftover experience.
@@ -352,13 +349,13 @@ public class PageDie : Page
             upExp = config.exp;
             if (upExp<=0)
             {
-                srcEx = 0;
+                leftExp = 0;
                 break;
             }
-            if (srcEx >= upExp)
+            if (leftExp >= upExp)
             {
                 level++;
-                srcEx -= upExp;
+                leftExp -= upExp;
                 reward += config.reward;
                 continue;
             }
@@ -366,8 +363,8 @@ public class PageDie : Page
         }
 
         // Extra reward of one per 40 gained experience, rounded up; 100 exp gives 3.
-        reward += (int)Mathf.Ceil(exp * 1.0f / 40);
-        dstExp = srcEx;
+        reward += (int)Mathf.Ceil(gainedExp * 1.0f / 40);
+        dstExp = leftExp;
         dstLevel = level;
         levelUp = dstLevel - srcLevel;
          Hero  hero = Story.curStory.hero;

@@ -200,21 +200,21 @@ public class PageGame : Page
         ViewSkill.lockTex = lockTexture;
 
         //调整
-        Rect rct = GetComponent<RectTransform>().rect;
-        RectTransform rectT = warringImg.GetComponent<RectTransform>();
-        float w = rct.width;
+        Rect pageRect = GetComponent<RectTransform>().rect;
+        RectTransform warringRect = warringImg.GetComponent<RectTransform>();
+        float w = pageRect.width;
         if (w > warringSizeMax.x)
         {
             w = warringSizeMax.x;
         }
         // The height runs from the warning image's centre-relative position down to the top of the
         // bottom bar. Width and height are each capped by warringSizeMax.
-        float h = rct.height - (rct.height / 2 - rectT.localPosition.y) - bottom.sizeDelta.y - bottom.anchoredPosition.y;
+        float h = pageRect.height - (pageRect.height / 2 - warringRect.localPosition.y) - bottom.sizeDelta.y - bottom.anchoredPosition.y;
         if (h > warringSizeMax.y)
         {
             h = warringSizeMax.y;
         }
-        rectT.sizeDelta = new Vector2(w, h);
+        warringRect.sizeDelta = new Vector2(w, h);
 
         // Skill slots are taken in child order under skillsRoot, so GetSkillSlot(i) maps to the
         // i-th child.
@@ -309,7 +309,7 @@ public class PageGame : Page
         stepAppend.text = hero.stepRestore.ToString();
         
 
-        Skill attackSkill = hero.GetSkill(20006);
+        Skill attackSkill = hero.GetSkill(CommonUtil.SuckBloodHeroSkill);
         if (attackSkill != null)
         {
             // The effect plays when skill 20006 has no cell, or when its cell is opened and not
@@ -472,14 +472,14 @@ public class PageGame : Page
         expEff.Play(from, to, voidCallFunc);
 
         Hero hero = Story.curStory.hero;
-        int min = hero.exp.Value;
-        int max = hero.exp.MaxValue;
-        float pro = hero.exp.progressValue;
-        int lv = hero.level;
+        int expValue = hero.exp.Value;
+        int expMax = hero.exp.MaxValue;
+        float expProgress = hero.exp.progressValue;
+        int heroLevel = hero.level;
 
         expEff.onComplete = () =>
         {
-            OnLevelInfo(min, max, pro, lv);
+            OnLevelInfo(expValue, expMax, expProgress, heroLevel);
         };
     }
 
@@ -699,11 +699,11 @@ public class PageGame : Page
         });
     }
 
-    public void OnLevelInfo(int min, int max, float pro, int lv)
+    public void OnLevelInfo(int expValue, int expMax, float expProgress, int heroLevel)
     {
         Hero hero = Story.curStory.hero;
-        exp.value = pro;
-        expText.text = min + "/" + max;
-        level.text = lv.ToString();
+        exp.value = expProgress;
+        expText.text = expValue + "/" + expMax;
+        level.text = heroLevel.ToString();
     }
 }

@@ -112,17 +112,17 @@ public class PageGameShop: Page {
 
             // At 8 or more opened slots, all six entries are skills and no slot purchase is
             // offered. Otherwise there are four skills plus the two slot entries.
-            if (hero.openedSkillSlotNum >= 8)
+            if (hero.openedSkillSlotNum >= Hero.SkillMaxSlot)
             {
-                int probCount = 3;
+                int propsCount = 3;
                 if (heroSkills.Count < 3)
                 {
                     // Prop skills make up for a shortage of hero skills. For example, with one
                     // hero skill left, five prop skills are shown. The props list must have enough
                     // entries to fill these picks.
-                    probCount = 6 - heroSkills.Count;
+                    propsCount = 6 - heroSkills.Count;
                 }
-                for (int i = 0; i < probCount; i++)
+                for (int i = 0; i < propsCount; i++)
                 {
                     // Random picks are removed from the list, so no skill appears twice in one
                     // stock.
@@ -136,7 +136,7 @@ public class PageGameShop: Page {
                     curList[i] = skill;
                 }
 
-                for (int i = probCount; i < 6; i++)
+                for (int i = propsCount; i < 6; i++)
                 {
                     int idx = UnityEngine.Random.Range(0, heroSkills.Count);
                     GameInShopConfigRow skill = heroSkills[idx];
@@ -150,12 +150,12 @@ public class PageGameShop: Page {
             }
             else
             {
-                int probCount = 2;
+                int propsCount = 2;
                 if (heroSkills.Count < 2)
                 {
-                    probCount = 4 - heroSkills.Count;
+                    propsCount = 4 - heroSkills.Count;
                 }
-                for (int i = 0; i < probCount; i++)
+                for (int i = 0; i < propsCount; i++)
                 {
                     int idx = UnityEngine.Random.Range(0, propsSkills.Count);
                     GameInShopConfigRow skill = propsSkills[idx];
@@ -167,7 +167,7 @@ public class PageGameShop: Page {
                     curList[i] = skill;
                 }
 
-                for (int i = probCount; i < 4; i++)
+                for (int i = propsCount; i < 4; i++)
                 {
                     int idx = UnityEngine.Random.Range(0, heroSkills.Count);
                     GameInShopConfigRow skill = heroSkills[idx];
@@ -340,8 +340,8 @@ public class PageGameShop: Page {
         {
             // A bought skill needs an empty opened cell nearest to cell 30025. This is checked
             // before gold, so a full room reports that first.
-            Cell cell = Story.curStory.room.GetSkillCell(30025);
-            Cell dst = Story.curStory.room.MinDistanceCellWithOpened(cell, Room.CellContentType.eNone);
+            Cell shopCell = Story.curStory.room.GetSkillCell(CommonUtil.GameShopId);
+            Cell dst = Story.curStory.room.MinDistanceCellWithOpened(shopCell, Room.CellContentType.eNone);
             if (dst == null)
             {
                 CommonUtil.ShowFlyTips(LanguageConfig.Language(70032));
@@ -363,22 +363,22 @@ public class PageGameShop: Page {
 
             //播放垫付动画
             Vector3 viewDst = dst.position;
-            RawImage dstTemp = EffectFactory.CreateIcon(SkillConfig.Get(skId).icon);
+            RawImage flyIcon = EffectFactory.CreateIcon(SkillConfig.Get(skId).icon);
 
-            dstTemp.transform.position = imgs[idx].transform.position;
+            flyIcon.transform.position = imgs[idx].transform.position;
 
             // The round stays locked until the icon lands and the skill is placed in the room.
             // Gold is already deducted at this point.
             Story.curStory.LockRound();
 
-            dstTemp.transform.DOScale(2, 0.3f);
+            flyIcon.transform.DOScale(2, 0.3f);
             TimerUtil.SetTimeOut(0.5f, (_dt) =>
             {
-                dstTemp.transform.DOScale(1, 0.45f);
-                dstTemp.transform.DOMove(viewDst, 0.5f).onComplete = () =>
+                flyIcon.transform.DOScale(1, 0.45f);
+                flyIcon.transform.DOMove(viewDst, 0.5f).onComplete = () =>
                 {
                     Story.curStory.room.SetSkill(dst, SkillFactory.Create(skId));
-                    EffectFactory.BackIcon(dstTemp);
+                    EffectFactory.BackIcon(flyIcon);
 
                     Story.curStory.UnLockRound();
                     CommonUtil.PlayOpenCellEffect(viewDst, true);

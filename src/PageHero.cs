@@ -61,25 +61,25 @@ public class PageHero : Page {
         cfgs = new HeroConfigRow[heroBtns.Length];
 
         int idx = 0;
-        foreach (Button hero in heroBtns)
+        foreach (Button heroBtn in heroBtns)
         {
             yield return new WaitForFixedUpdate();
             // Copied so each click listener captures its own slot index rather than the shared
             // loop counter.
             int heroIdx = idx;
             HeroInfo heroInfo = new HeroInfo();
-            heroInfo.icon = hero.transform.Find("icon").GetComponent<RawImage>();
-            heroInfo.name = hero.transform.Find("name").GetComponent<Text>();
-            heroInfo.selected = hero.transform.Find("select").gameObject;
-            heroInfo.locked = hero.transform.Find("lock").gameObject;
-            heroInfo.lv = hero.transform.Find("lv").GetComponent<Text>();
-            heroInfo.exp = hero.transform.Find("expval").GetComponent<Text>();
-            heroInfo.expPro = hero.transform.Find("exp").GetComponent<Slider>();
-            heroInfo.lvBK = hero.transform.Find("lvbk").GetComponent<RawImage>();
+            heroInfo.icon = heroBtn.transform.Find("icon").GetComponent<RawImage>();
+            heroInfo.name = heroBtn.transform.Find("name").GetComponent<Text>();
+            heroInfo.selected = heroBtn.transform.Find("select").gameObject;
+            heroInfo.locked = heroBtn.transform.Find("lock").gameObject;
+            heroInfo.lv = heroBtn.transform.Find("lv").GetComponent<Text>();
+            heroInfo.exp = heroBtn.transform.Find("expval").GetComponent<Text>();
+            heroInfo.expPro = heroBtn.transform.Find("exp").GetComponent<Slider>();
+            heroInfo.lvBK = heroBtn.transform.Find("lvbk").GetComponent<RawImage>();
 
-            heroInfo.lvStarRoot = hero.transform.Find("lvStar");
+            heroInfo.lvStarRoot = heroBtn.transform.Find("lvStar");
 
-            hero.transform.Find("btn_info").GetComponent<Button>().onClick.AddListener(() => {
+            heroBtn.transform.Find("btn_info").GetComponent<Button>().onClick.AddListener(() => {
                 ShowHeroInfo(heroIdx);
             });
 
@@ -98,7 +98,7 @@ public class PageHero : Page {
                 heroInfo.icon.texture = AssetLoader.GetTexture(cfg.icon);
             }
 
-            hero.onClick.AddListener(() => {                
+            heroBtn.onClick.AddListener(() => {                
                 selectedIdx = heroIdx;
                 UpdateUI();
             });

@@ -33,14 +33,14 @@ public class PageLevelUp : Page {
     {        
         base.OnOpen();
         AudioManager.PlayEffect("music/UI_UpLv");
-        string str = string.Empty;
+        string choiceText = string.Empty;
         Hero hero = Story.curStory.hero;
 
         // The values 1 to 6 are cast to PlayerAttributeType; the last one is dropped once 8 skill
         // slots are open, so no further slot is offered.
-        List<int> ll = new List<int>() { 1,2,3,4,5,6 };
-        if(hero.openedSkillSlotNum >= 8){
-            ll.RemoveAt(ll.Count-1);
+        List<int> candidates = new List<int>() { 1,2,3,4,5,6 };
+        if(hero.openedSkillSlotNum >= Hero.SkillMaxSlot){
+            candidates.RemoveAt(candidates.Count-1);
         }
 
         
@@ -48,35 +48,34 @@ public class PageLevelUp : Page {
         // candidates must remain.
         for (int i = 0; i < 3; i++)
         {
-            int count = ll.Count;            
-            int r = Random.Range(0, count);
-            attributeCur[i] = ll[r];
-            ll.RemoveAt(r);
+            int pick = Random.Range(0, candidates.Count);
+            attributeCur[i] = candidates[pick];
+            candidates.RemoveAt(pick);
             switch ((PlayerAttributeType)attributeCur[i])
             {
                 case PlayerAttributeType.eAttack:
-                    str = string.Format(LanguageConfig.Language(70067), hero.config.damangeTopUp);
+                    choiceText = string.Format(LanguageConfig.Language(70067), hero.config.damangeTopUp);
                     break;
                 case PlayerAttributeType.eHpTop:
-                    str = string.Format(LanguageConfig.Language(70066), hero.config.hpTopUp);
+                    choiceText = string.Format(LanguageConfig.Language(70066), hero.config.hpTopUp);
                     break;
                 case PlayerAttributeType.eHpRestore:
-                    str = string.Format(LanguageConfig.Language(70069), hero.config.hpRestoreUp);
+                    choiceText = string.Format(LanguageConfig.Language(70069), hero.config.hpRestoreUp);
                     break;
                 case PlayerAttributeType.eDefenceRestore:
-                    str = string.Format(LanguageConfig.Language(70065), hero.config.defenceRestoreUp);
+                    choiceText = string.Format(LanguageConfig.Language(70065), hero.config.defenceRestoreUp);
                     break;
                 case PlayerAttributeType.eStepRestore:
-                    str = string.Format(LanguageConfig.Language(70070), hero.config.stepRestoreUp);
+                    choiceText = string.Format(LanguageConfig.Language(70070), hero.config.stepRestoreUp);
                     break;
                 case PlayerAttributeType.eSkillSlot:
-                    str = LanguageConfig.Language(70071);
+                    choiceText = LanguageConfig.Language(70071);
                     break;
                 default:
                     break;
             }
 
-            text[i].text = str;
+            text[i].text = choiceText;
             // Icons are indexed by type value minus 1, so iconAll must hold an entry per type in
             // the same order.
             icon[i].texture = iconAll[attributeCur[i]-1];

@@ -60,17 +60,17 @@ public class PageMonstorInfo : Page {
         int idx = 0;
         foreach (int skillId in skills) {
             // Skill ids 10016 and 10017 are never listed.
-            if (skillId == 10016 || skillId == 10017){
+            if (skillId == CommonUtil.MonstorMoveAfterAttackFromSkillId || skillId == CommonUtil.MonstorLockCellSkillId){
                 continue;
             }
             SkillConfigRow skillCfg = SkillConfig.Get(skillId);
             // Rows are cloned from the first child only when needed and reused afterwards; surplus
             // rows are hidden below.
             if(skillRoot.childCount <= idx) {
-                Transform skill = GameObject.Instantiate(skillRoot.GetChild(0));
-                skill.SetParent(skillRoot);
-                skill.localPosition = Vector3.zero;
-                skill.localScale = Vector3.one;
+                Transform newRow = GameObject.Instantiate(skillRoot.GetChild(0));
+                newRow.SetParent(skillRoot);
+                newRow.localPosition = Vector3.zero;
+                newRow.localScale = Vector3.one;
             }
 
             Transform item = skillRoot.GetChild(idx);
@@ -88,8 +88,7 @@ public class PageMonstorInfo : Page {
 
         // The background grows by one row height per shown skill plus 20; with 3 skills and rows
         // 60 high it grows by 200.
-        Vector2 size = new Vector2(initSize.x, initSize.y + idx*itemH + 20);
-        bk.sizeDelta = size;
+        bk.sizeDelta = new Vector2(initSize.x, initSize.y + idx*itemH + 20);
 
         float top = 0;
         // Enemies in column 4 or beyond get the left-side panel, the others the right-side one, so
