@@ -127,11 +127,10 @@ public class PropSkill : Skill
     public RawImage Move(Cell from, Cell to, float dt, VoidCallFunc onComplete = null)
     {
         Story.curStory.room.SetSkill(from, null);
-        var icon = EffectFactory.MoveIcon(config.icon, from.position, to.position, dt, () =>
+        return EffectFactory.MoveIcon(config.icon, from.position, to.position, dt, () =>
         {
             Story.curStory.room.SetSkill(to, this);
             if (onComplete != null) onComplete();
         });
-        return icon;
     }
 }

@@ -35,9 +35,9 @@ public class PropSkill30001 : PropSkill
         // the icon.
         var gold = Story.curStory.gold;
         effect.transform.DOMove(src, 0.5f).onComplete = delegate {
-            var position = App.Instance.pageGame.goldIcon.position;
-            var distance = Vector2.Distance(src, position);
-            effect.transform.DOMove(position, 0.1f * distance).onComplete = delegate {
+            var goldIconPos = App.Instance.pageGame.goldIcon.position;
+            var distance = Vector2.Distance(src, goldIconPos);
+            effect.transform.DOMove(goldIconPos, 0.1f * distance).onComplete = delegate {
                 effect.PlayAudio();
                 effect.Back();
                 App.Instance.pageGame.OnGoldUpdate(gold);

@@ -65,14 +65,14 @@ public class PropSkill30010 : PropSkill
         {
             Story.curStory.UnLockRound();
             eft.Back();
-            float rt = 0;
+            float attackDelay = 0;
             // A freshly opened cell that was not already marked gets 0.2 seconds before the attack
             // so the open effect can play first.
             if (!targ.isOpened)
             {
                 if (!targ.isTransport)
                 {
-                    rt = 0.2f;
+                    attackDelay = 0.2f;
                 }
                 room.OpenCell(targ, true);
                 CommonUtil.PlayOpenCellEffect(targ.position, true);
@@ -81,7 +81,7 @@ public class PropSkill30010 : PropSkill
             if(monstor != null)
             {
                 Story.curStory.LockRound();
-                TimerUtil.SetTimeOut(rt, dt =>
+                TimerUtil.SetTimeOut(attackDelay, dt =>
                 {
                     Story.curStory.hero.PhysicalAttackBegin(monstor, config.param[0], false);
                     Story.curStory.UnLockRound();

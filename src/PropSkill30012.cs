@@ -50,8 +50,8 @@ public class PropSkill30012 : PropSkill
             // cells are opened. Cells already open are left alone.
             if (!item.isOpened)
             {
-                Monstor monstor1 = room.GetMonstor(item.idx);
-                if (monstor1 != null)
+                Monstor monstor = room.GetMonstor(item.idx);
+                if (monstor != null)
                 {
                     item.isTransport = true;
                     OnCustomEffect(0, item.position);

@@ -31,7 +31,7 @@ public class PropSkill30022 : PropSkill
         {
             return true;
         }
-        List<Cell> cells = Story.curStory.room.GetOpenedSkillCells(30013);
+        List<Cell> cells = Story.curStory.room.GetOpenedSkillCells(CommonUtil.KeyPropSKillId);
         if (cells.Count == 0)
         {
             AudioManager.PlayEffect("music/UI_lockFailure");
@@ -69,7 +69,7 @@ public class PropSkill30022 : PropSkill
         {
             // Opens only the first usable box; its icon flies to the key's cell before the roll
             // happens.
-            List<Cell> cells = Story.curStory.room.GetOpenedSkillCells(30013);
+            List<Cell> cells = Story.curStory.room.GetOpenedSkillCells(CommonUtil.KeyPropSKillId);
             foreach (var item in cells)
             {
                 if (!item.disable)
@@ -123,8 +123,7 @@ public class PropSkill30022 : PropSkill
             }
             if (skillIDs.Count > 0)
             {
-                int id = skillIDs[UnityEngine.Random.Range(0, skillIDs.Count)];
-                skill = SkillFactory.Create(id);
+                skill = SkillFactory.Create(skillIDs[UnityEngine.Random.Range(0, skillIDs.Count)]);
             }
         }
         if (skill != null)

@@ -69,7 +69,7 @@ public class PropSkill30024 : PropSkill
         else
         {
             // Uses up only the first usable box, flying its icon to this scroll's cell.
-            List<Cell> cells = Story.curStory.room.GetOpenedSkillCells(30013);
+            List<Cell> cells = Story.curStory.room.GetOpenedSkillCells(CommonUtil.KeyPropSKillId);
             foreach (var item in cells)
             {
                 if (!item.disable)

@@ -78,8 +78,8 @@ public class PropSkill30028 : PropSkill
                 tempCell.isHightLighted = false;
                 if (!tempCell.isOpened)
                 {
-                    Monstor monstor1 = room.GetMonstor(tempCell.idx);
-                    if (monstor1 != null)
+                    Monstor monstor = room.GetMonstor(tempCell.idx);
+                    if (monstor != null)
                     {
                         tempCell.isTransport = true;
                         OnCustomEffect(0, tempCell.position);
@@ -118,12 +118,12 @@ public class PropSkill30028 : PropSkill
             if (targtIdx.y > selfIdx.y)
             {
                 // The upper bounds are 8 for y and 7 for x, matching the grid size.
-                for (int y = selfIdx.y + 1; y < 8; y++)
+                for (int y = selfIdx.y + 1; y < Room.RowCnt; y++)
                 {
-                    Cell xcell = room.GetCell(selfIdx.x, y);
-                    if (!xcell.isOpened)
+                    Cell lineCell = room.GetCell(selfIdx.x, y);
+                    if (!lineCell.isOpened)
                     {
-                        cells.Add(xcell);
+                        cells.Add(lineCell);
                     }
                 }
             }
@@ -131,10 +131,10 @@ public class PropSkill30028 : PropSkill
             {
                 for (int y = selfIdx.y - 1; y >= 0; y--)
                 {
-                    Cell xcell = room.GetCell(selfIdx.x, y);
-                    if (!xcell.isOpened)
+                    Cell lineCell = room.GetCell(selfIdx.x, y);
+                    if (!lineCell.isOpened)
                     {
-                        cells.Add(xcell);
+                        cells.Add(lineCell);
                     }
                 }
             }
@@ -144,12 +144,12 @@ public class PropSkill30028 : PropSkill
         {
             if (targtIdx.x > selfIdx.x)
             {
-                for (int x = selfIdx.x + 1; x < 7; x++)
+                for (int x = selfIdx.x + 1; x < Room.ColCnt; x++)
                 {
-                    Cell xcell = room.GetCell(x, selfIdx.y);
-                    if (!xcell.isOpened)
+                    Cell lineCell = room.GetCell(x, selfIdx.y);
+                    if (!lineCell.isOpened)
                     {
-                        cells.Add(xcell);
+                        cells.Add(lineCell);
                     }
                 }
             }
@@ -157,10 +157,10 @@ public class PropSkill30028 : PropSkill
             {
                 for (int x = selfIdx.x - 1; x >= 0; x--)
                 {
-                    Cell xcell = room.GetCell(x, selfIdx.y);
-                    if (!xcell.isOpened)
+                    Cell lineCell = room.GetCell(x, selfIdx.y);
+                    if (!lineCell.isOpened)
                     {
-                        cells.Add(xcell);
+                        cells.Add(lineCell);
                     }
                 }
             }

@@ -21,25 +21,25 @@ public class PropSkill30029 : PropSkill
     {
         base.OnUse(actor);
         Room room = Story.curStory.room;
-        Cell tempCell = room.RandomCellWithNotOpened(Room.CellContentType.eMonstor);
-        if (tempCell == null)
+        Cell monstorCell = room.RandomCellWithNotOpened(Room.CellContentType.eMonstor);
+        if (monstorCell == null)
         {
-            tempCell = room.RandomCellWithTransport(Room.CellContentType.eMonstor);
-            if (tempCell == null)
+            monstorCell = room.RandomCellWithTransport(Room.CellContentType.eMonstor);
+            if (monstorCell == null)
             {
-                tempCell = room.RandomCellWithOpened(Room.CellContentType.eMonstor);
+                monstorCell = room.RandomCellWithOpened(Room.CellContentType.eMonstor);
             }
         }
         else
         {
-            tempCell.isTransport = true;
+            monstorCell.isTransport = true;
         }
-        if (tempCell != null)
+        if (monstorCell != null)
         {
-            Monstor monstor1 = room.GetMonstor(tempCell.idx);
-            if(monstor1 != null)
+            Monstor monstor = room.GetMonstor(monstorCell.idx);
+            if(monstor != null)
             {
-                monstor1.AddBuff(config.param[0]);
+                monstor.AddBuff(config.param[0]);
             }
             OnTargetEffect();
         }

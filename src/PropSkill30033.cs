@@ -24,11 +24,11 @@ public class PropSkill30033 : PropSkill
     {
         base.OnUse(actor);
         Room room = Story.curStory.room;
-        Cell tempCell = room.RandomCellWithNotOpened(Room.CellContentType.eSkill);
-        if (tempCell != null)
+        Cell itemCell = room.RandomCellWithNotOpened(Room.CellContentType.eSkill);
+        if (itemCell != null)
         {
-            tempCell.isTransport = true;
-            OnCustomEffect(0, tempCell.position);
+            itemCell.isTransport = true;
+            OnCustomEffect(0, itemCell.position);
         }
         else
         {

@@ -27,31 +27,31 @@ public class PropSkill30034 : PropSkill
         Story.curStory.hero.AddExp(config.param[0], cell);
         if (CommonUtil.IsRandomHit(config.param[2]))
         {
-            Cell tempCell = room.RandomCellWith(Room.CellContentType.eMonstor);
-            if (tempCell != null)
+            Cell monstorCell = room.RandomCellWith(Room.CellContentType.eMonstor);
+            if (monstorCell != null)
             {
                 // A hidden monster is marked, then opened and killed after 1 second while the
                 // round stays locked; an opened monster dies at once.
-                if (!tempCell.isOpened)
+                if (!monstorCell.isOpened)
                 {
-                    tempCell.isTransport = true;
+                    monstorCell.isTransport = true;
                     Story.curStory.LockRound();
                     TimerUtil.SetTimeOut(1f, dt =>
                     {
-                        room.OpenCell(tempCell, true);
-                        CommonUtil.PlayOpenCellEffect(tempCell.position, true);
-                        Monstor monstor1 = room.GetMonstor(tempCell.idx);
-                        monstor1.attackTempOnceType = AttackType.eMagic;
-                        monstor1.OnDie(Story.curStory.hero);
+                        room.OpenCell(monstorCell, true);
+                        CommonUtil.PlayOpenCellEffect(monstorCell.position, true);
+                        Monstor monstor = room.GetMonstor(monstorCell.idx);
+                        monstor.attackTempOnceType = AttackType.eMagic;
+                        monstor.OnDie(Story.curStory.hero);
                         Story.curStory.UnLockRound();
                     });
-                    OnCustomEffect(0, tempCell.position);
+                    OnCustomEffect(0, monstorCell.position);
                 }
                 else
                 {
-                    Monstor monstor1 = room.GetMonstor(tempCell.idx);
-                    monstor1.attackTempOnceType = AttackType.eMagic;
-                    monstor1.OnDie(Story.curStory.hero);
+                    Monstor monstor = room.GetMonstor(monstorCell.idx);
+                    monstor.attackTempOnceType = AttackType.eMagic;
+                    monstor.OnDie(Story.curStory.hero);
                 }
             }
         }

@@ -27,13 +27,13 @@ public class PropSkill30035 : PropSkill
         Story.curStory.hero.AddExp(config.param[0], cell);
         if (CommonUtil.IsRandomHit(config.param[2]))
         {
-            Cell tempCell = room.RandomCellWithNotOpened(Room.CellContentType.eNone);
-            if (tempCell != null)
+            Cell emptyCell = room.RandomCellWithNotOpened(Room.CellContentType.eNone);
+            if (emptyCell != null)
             {
                 // Opening here does not change the door automatically.
-                room.OpenCellWithNotAutoChangeDoor(tempCell, true, false);
-                CommonUtil.PlayOpenCellEffect(tempCell.position, true);
-                OnCustomEffect(0, tempCell.position);
+                room.OpenCellWithNotAutoChangeDoor(emptyCell, true, false);
+                CommonUtil.PlayOpenCellEffect(emptyCell.position, true);
+                OnCustomEffect(0, emptyCell.position);
             }
         }
         // Starts at param[1] uses; the item is removed when they run out.

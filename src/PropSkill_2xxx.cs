@@ -243,8 +243,8 @@ public class PropSkill30042 : PropSkill
         base.OnAttackFromEnd(attackFrom);
         // The cast assumes the attacker is always a Monstor; any other Actor gives null here, and
         // the next line would then throw.
-        var m = attackFrom as Monstor;
-        if (m.isTuxi)
+        var monstor = attackFrom as Monstor;
+        if (monstor.isTuxi)
         {
             Story.curStory.room.SetSkill(cell, null);
             // The cell is cleared before the monster is placed, so the cell never holds both at
@@ -563,9 +563,9 @@ public class PropSkill30051 : PropSkill
     {
         // The target is added to the list returned by the room, so that list must not be shared or
         // reused by Room.
-        var l = Story.curStory.room.GetNBCells8(targt);
-        l.Add(targt);
-        return l;
+        var cells = Story.curStory.room.GetNBCells8(targt);
+        cells.Add(targt);
+        return cells;
     }
     public override void OnUse(Actor actor)
     {
@@ -657,20 +657,20 @@ public class PropSkill30055 : PropSkill
             if (minDst != null)
             {
                 var viewDst = minDst.position;
-                var dstTemp = EffectFactory.CreateIcon(SkillConfig.Get(config.param[2]).icon);
-                dstTemp.transform.position = cell.position;
+                var flyIcon = EffectFactory.CreateIcon(SkillConfig.Get(config.param[2]).icon);
+                flyIcon.transform.position = cell.position;
                 // The round stays locked until the flying icon lands, so the player cannot act
                 // before the new item exists.
                 Story.curStory.LockRound();
                 // The lambda captures minDst and config, and this instance is returned to the pool
                 // before the tween ends. config is set once per id, so reading it later still
                 // gives the same values.
-                dstTemp.transform.DOMove(viewDst, 0.3f).onComplete = () =>
+                flyIcon.transform.DOMove(viewDst, 0.3f).onComplete = () =>
                 {
                     Story.curStory.UnLockRound();
                     var skill = SkillFactory.Create(config.param[2]);
                     Story.curStory.room.SetSkill(minDst, skill);
-                    EffectFactory.BackIcon(dstTemp);
+                    EffectFactory.BackIcon(flyIcon);
                     CommonUtil.PlayOpenCellEffect(viewDst);
                 };
             }

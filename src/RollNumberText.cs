@@ -139,43 +139,43 @@ public class RollNumberText : MonoBehaviour {
         if ((Time.time - lastUpdateTime) >= timeDelay)
         {
             lastUpdateTime = Time.time;
-            uint v = 0;
+            uint step = 0;
             if (reverseRoll)
             {
-                v = numbers[numbers.Count - 1];
+                step = numbers[numbers.Count - 1];
                 numbers.RemoveAt(numbers.Count - 1);
             }
             else
             {
-                v = numbers[0];
+                step = numbers[0];
                 numbers.RemoveAt(0);
             }
 
 
-            Value = v;
+            Value = step;
 
-            int pm = 0;
+            int change = 0;
 
             if (reverseRoll)
             {
                 // The uint difference wraps, and the int cast turns it into the negative drop so
                 // far. The first tick from 100 gives -10.
-                pm = (int)(Value - srcValue);
+                change = (int)(Value - srcValue);
             }
             else
-                pm = (int)v;
+                change = (int)step;
 
-            // The last step disables the component and reports its pm as complete.
+            // The last step disables the component and reports its change as complete.
             if (numbers.Count == 0)
             {
                 enabled = false;
                 if (onChangeCall != null)
-                    onChangeCall(pm, true);
+                    onChangeCall(change, true);
             }
             else
             {
                 if (onChangeCall != null)
-                    onChangeCall(pm, false);
+                    onChangeCall(change, false);
             }
         }
     }

@@ -75,7 +75,7 @@ public class Room
     /// </summary>
     public void Reset()
     {
-        List<Vector2Int> allCells = new List<Vector2Int>();
+        List<Vector2Int> freeCells = new List<Vector2Int>();
 
         openedCells.Clear();
         notOpenedCells.Clear();
@@ -85,37 +85,37 @@ public class Room
 
         // Picks a 2x2 block half the time, else half of the rest a 3-wide by 2-tall block, else a
         // 2-wide by 3-tall block. Random.Range with ints excludes the max, so with ColCnt 7 a
-        // 3-wide start x is 0..4 and x2 + 2 stays within 6.
+        // 3-wide start x is 0..4 and startX + 2 stays within 6.
         if (UnityEngine.Random.Range(0, 100) < 50)
         {
-            int x2 = UnityEngine.Random.Range(0, ColCnt - 1);
-            int y2 = UnityEngine.Random.Range(0, RowCnt - 1);
-            openedCells.Add(new Vector2Int(x2, y2));
-            openedCells.Add(new Vector2Int(x2 + 1, y2));
-            openedCells.Add(new Vector2Int(x2, y2 + 1));
-            openedCells.Add(new Vector2Int(x2 + 1, y2 + 1));
+            int startX = UnityEngine.Random.Range(0, ColCnt - 1);
+            int startY = UnityEngine.Random.Range(0, RowCnt - 1);
+            openedCells.Add(new Vector2Int(startX, startY));
+            openedCells.Add(new Vector2Int(startX + 1, startY));
+            openedCells.Add(new Vector2Int(startX, startY + 1));
+            openedCells.Add(new Vector2Int(startX + 1, startY + 1));
         }
         else if (UnityEngine.Random.Range(0, 100) < 50)
         {
-            int x2 = UnityEngine.Random.Range(0, ColCnt - 2);
-            int y2 = UnityEngine.Random.Range(0, RowCnt - 1);
-            openedCells.Add(new Vector2Int(x2, y2));
-            openedCells.Add(new Vector2Int(x2 + 1, y2));
-            openedCells.Add(new Vector2Int(x2 + 2, y2));
-            openedCells.Add(new Vector2Int(x2, y2 + 1));
-            openedCells.Add(new Vector2Int(x2 + 1, y2 + 1));
-            openedCells.Add(new Vector2Int(x2 + 2, y2 + 1));
+            int startX = UnityEngine.Random.Range(0, ColCnt - 2);
+            int startY = UnityEngine.Random.Range(0, RowCnt - 1);
+            openedCells.Add(new Vector2Int(startX, startY));
+            openedCells.Add(new Vector2Int(startX + 1, startY));
+            openedCells.Add(new Vector2Int(startX + 2, startY));
+            openedCells.Add(new Vector2Int(startX, startY + 1));
+            openedCells.Add(new Vector2Int(startX + 1, startY + 1));
+            openedCells.Add(new Vector2Int(startX + 2, startY + 1));
         }
         else
         {
-            int x2 = UnityEngine.Random.Range(0, ColCnt - 1);
-            int y2 = UnityEngine.Random.Range(0, RowCnt - 2);
-            openedCells.Add(new Vector2Int(x2, y2));
-            openedCells.Add(new Vector2Int(x2, y2 + 1));
-            openedCells.Add(new Vector2Int(x2, y2 + 2));
-            openedCells.Add(new Vector2Int(x2 + 1, y2));
-            openedCells.Add(new Vector2Int(x2 + 1, y2 + 1));
-            openedCells.Add(new Vector2Int(x2 + 1, y2 + 2));
+            int startX = UnityEngine.Random.Range(0, ColCnt - 1);
+            int startY = UnityEngine.Random.Range(0, RowCnt - 2);
+            openedCells.Add(new Vector2Int(startX, startY));
+            openedCells.Add(new Vector2Int(startX, startY + 1));
+            openedCells.Add(new Vector2Int(startX, startY + 2));
+            openedCells.Add(new Vector2Int(startX + 1, startY));
+            openedCells.Add(new Vector2Int(startX + 1, startY + 1));
+            openedCells.Add(new Vector2Int(startX + 1, startY + 2));
         }
 
         for (int x = 0; x < ColCnt; x++)
@@ -125,7 +125,7 @@ public class Room
                 Vector2Int cellIdx = new Vector2Int(x, y);
                 if (!openedCells.Contains(cellIdx))
                 {
-                    allCells.Add(cellIdx);
+                    freeCells.Add(cellIdx);
                     notOpenedCells.Add(_cells[x][y]);
                 }
                 // Every cell is marked opened here so the shuffle can run on a fully visible
@@ -143,8 +143,8 @@ public class Room
         Dictionary<int, int> hasMonstors = new Dictionary<int, int>();
 
         int monstorId;
-        int v;
-        int t = 0;
+        int hasMonstorNum;
+        int maxTipsOrder = 0;
         int limit;
 
         needShowTipsMonstor = null;
@@ -157,7 +157,7 @@ public class Room
         int monstorTryTimes = 100;
         // The try cap of 100 bounds the loop when the limits reject every picked id; skipped picks
         // still consume tries.
-        while (needNum > 0 && allCells.Count > 0 && monstorTryTimes-- > 0)
+        while (needNum > 0 && freeCells.Count > 0 && monstorTryTimes-- > 0)
         {
             monstorId = config.monstor[UnityEngine.Random.Range(0, config.monstor.Length)];
 
@@ -168,9 +168,9 @@ public class Room
                 {
                     continue;
                 }
-                if (hasMonstors.TryGetValue(monstorId, out v))
+                if (hasMonstors.TryGetValue(monstorId, out hasMonstorNum))
                 {
-                    if (v >= limit)
+                    if (hasMonstorNum >= limit)
                     {
                         continue;
                     }
@@ -185,9 +185,9 @@ public class Room
                 }
             }
 
-            rndIdx = UnityEngine.Random.Range(0, allCells.Count);
-            idx = allCells[rndIdx];
-            allCells.RemoveAt(rndIdx);
+            rndIdx = UnityEngine.Random.Range(0, freeCells.Count);
+            idx = freeCells[rndIdx];
+            freeCells.RemoveAt(rndIdx);
 
             Monstor monstor = Monstor.Create(monstorId);
 
@@ -197,9 +197,9 @@ public class Room
             monstor.Disable();
             // Keeps the monster with the highest tipsOrder above 0 for the hint; ties keep the
             // first one placed.
-            if (monstor.config.tipsOrder > t)
+            if (monstor.config.tipsOrder > maxTipsOrder)
             {
-                t = monstor.config.tipsOrder;
+                maxTipsOrder = monstor.config.tipsOrder;
                 needShowTipsMonstor = monstor;
             }
             needNum--;
@@ -207,17 +207,17 @@ public class Room
 
         Dictionary<int, int> hasProps = new Dictionary<int, int>();
         PropSkill skill;
-        foreach (int i in Story.curStory.hero.config.defaultProps)
+        foreach (int propId in Story.curStory.hero.config.defaultProps)
         {
-            if (allCells.Count > 0)
+            if (freeCells.Count > 0)
             {
-                skill = SkillFactory.Create(i) as PropSkill;
-                rndIdx = UnityEngine.Random.Range(0, allCells.Count);
-                idx = allCells[rndIdx];
-                allCells.RemoveAt(rndIdx);
+                skill = SkillFactory.Create(propId) as PropSkill;
+                rndIdx = UnityEngine.Random.Range(0, freeCells.Count);
+                idx = freeCells[rndIdx];
+                freeCells.RemoveAt(rndIdx);
                 SetSkill(idx, skill);
                 // Add throws if defaultProps lists the same id twice.
-                hasProps.Add(i, 1);
+                hasProps.Add(propId, 1);
                 skillList.Add(skill);
             }
             else
@@ -228,10 +228,10 @@ public class Room
 
         //setup carry
         int carryNum = UnityEngine.Random.Range(config.dontCarryKeyRange.start, config.dontCarryKeyRange.end);
-        // Assumes at least one free cell remains; an empty allCells makes this index throw.
-        rndIdx = UnityEngine.Random.Range(0, allCells.Count);
-        idx = allCells[rndIdx];
-        allCells.RemoveAt(rndIdx);
+        // Assumes at least one free cell remains; an empty freeCells makes this index throw.
+        rndIdx = UnityEngine.Random.Range(0, freeCells.Count);
+        idx = freeCells[rndIdx];
+        freeCells.RemoveAt(rndIdx);
         int doorId = config.doors[UnityEngine.Random.Range(0, config.doors.Length)];
         skill = SkillFactory.Create(doorId) as PropSkill;
         SetSkill(idx, skill);
@@ -239,10 +239,10 @@ public class Room
         // The door's param[1] sets how many 30013 skills are made; the first
         // dontCarryKeyRange-drawn count of them go on free cells before monsters start carrying
         // them.
-        int num = skill.config.param[1];
-        for (int i = 0; i < num; i++)
+        int keyNum = skill.config.param[1];
+        for (int i = 0; i < keyNum; i++)
         {
-            skill = SkillFactory.Create(30013) as PropSkill;
+            skill = SkillFactory.Create(CommonUtil.KeyPropSKillId) as PropSkill;
             // Monsters only carry once carryNum reaches 0; each key placed on a cell lowers
             // carryNum by one.
             if (tempCarrySkillMonstors.Count > 0 && carryNum <= 0)
@@ -250,11 +250,11 @@ public class Room
                 tempCarrySkillMonstors[0].carrySkill = skill;
                 tempCarrySkillMonstors.RemoveAt(0);
             }
-            else if (allCells.Count > 0)
+            else if (freeCells.Count > 0)
             {
-                rndIdx = UnityEngine.Random.Range(0, allCells.Count);
-                idx = allCells[rndIdx];
-                allCells.RemoveAt(rndIdx);
+                rndIdx = UnityEngine.Random.Range(0, freeCells.Count);
+                idx = freeCells[rndIdx];
+                freeCells.RemoveAt(rndIdx);
                 SetSkill(idx, skill);
                 skillList.Add(skill);
                 carryNum--;
@@ -273,11 +273,11 @@ public class Room
             {
                 int propSkillId = config.fixedProps[i];
                 skill = SkillFactory.Create(propSkillId) as PropSkill;
-                if (allCells.Count > 0)
+                if (freeCells.Count > 0)
                 {
-                    rndIdx = UnityEngine.Random.Range(0, allCells.Count);
-                    idx = allCells[rndIdx];
-                    allCells.RemoveAt(rndIdx);
+                    rndIdx = UnityEngine.Random.Range(0, freeCells.Count);
+                    idx = freeCells[rndIdx];
+                    freeCells.RemoveAt(rndIdx);
                     SetSkill(idx, skill);
                     skillList.Add(skill);
                 }
@@ -302,19 +302,19 @@ public class Room
                 }
 
                 //extra
-                if (propSkillId == 30022)
+                if (propSkillId == CommonUtil.BoxPropSkillId)
                 {
-                    skill = SkillFactory.Create(30013) as PropSkill;
+                    skill = SkillFactory.Create(CommonUtil.KeyPropSKillId) as PropSkill;
                     if (tempCarrySkillMonstors.Count > 0 && carryNum <= 0)
                     {
                         tempCarrySkillMonstors[0].carrySkill = skill;
                         tempCarrySkillMonstors.RemoveAt(0);
                     }
-                    else if (allCells.Count > 0)
+                    else if (freeCells.Count > 0)
                     {
-                        rndIdx = UnityEngine.Random.Range(0, allCells.Count);
-                        idx = allCells[rndIdx];
-                        allCells.RemoveAt(rndIdx);
+                        rndIdx = UnityEngine.Random.Range(0, freeCells.Count);
+                        idx = freeCells[rndIdx];
+                        freeCells.RemoveAt(rndIdx);
                         SetSkill(idx, skill);
                         skillList.Add(skill);
                         carryNum--;
@@ -330,7 +330,6 @@ public class Room
 
         needNum = UnityEngine.Random.Range(config.propsNum.start, config.propsNum.end);
         Dictionary<int, int> propsLimit = config.propsLimit;
-        int nn;
         int hasSkillNum;
         int canCarrySkillNum = UnityEngine.Random.Range(config.carrySkillRange.start, config.carrySkillRange.end);
 
@@ -371,11 +370,11 @@ public class Room
                 tempCarrySkillMonstors.RemoveAt(0);
                 canCarrySkillNum--;
             }
-            else if (allCells.Count > 0)
+            else if (freeCells.Count > 0)
             {
-                rndIdx = UnityEngine.Random.Range(0, allCells.Count);
-                idx = allCells[rndIdx];
-                allCells.RemoveAt(rndIdx);
+                rndIdx = UnityEngine.Random.Range(0, freeCells.Count);
+                idx = freeCells[rndIdx];
+                freeCells.RemoveAt(rndIdx);
                 SetSkill(idx, skill);
                 skillList.Add(skill);
             }
@@ -395,12 +394,12 @@ public class Room
 
         //train stone
         needNum = UnityEngine.Random.Range(config.stonesNum.start, config.stonesNum.end);
-        while (needNum > 0 && allCells.Count > 0)
+        while (needNum > 0 && freeCells.Count > 0)
         {
-            skill = SkillFactory.Create(30055) as PropSkill;
-            rndIdx = UnityEngine.Random.Range(0, allCells.Count);
-            idx = allCells[rndIdx];
-            allCells.RemoveAt(rndIdx);
+            skill = SkillFactory.Create(CommonUtil.StonePropSkillId) as PropSkill;
+            rndIdx = UnityEngine.Random.Range(0, freeCells.Count);
+            idx = freeCells[rndIdx];
+            freeCells.RemoveAt(rndIdx);
             SetSkill(idx, skill);
             skillList.Add(skill);
 
@@ -408,14 +407,14 @@ public class Room
         }
 
         //holl
-        if (allCells.Count > 0)
+        if (freeCells.Count > 0)
         {
             // At most one holl per room, placed only when a free cell remains.
             if (CommonUtil.IsRandomHit(config.hollRate))
             {
-                rndIdx = UnityEngine.Random.Range(0, allCells.Count);
-                idx = allCells[rndIdx];
-                allCells.RemoveAt(rndIdx);
+                rndIdx = UnityEngine.Random.Range(0, freeCells.Count);
+                idx = freeCells[rndIdx];
+                freeCells.RemoveAt(rndIdx);
                 Cell cell = GetCell(idx);
                 cell.IsHoll = true;
                 hollCells.Add(cell);
@@ -430,12 +429,10 @@ public class Room
     void RandomMove(VoidCallFunc voidCallFunc)
     {
         App.Instance.DisableTouch();
-        List<Cell> tempCells = new List<Cell>();
+        List<Cell> movableCells = new List<Cell>();
         List<Cell> placeholders = new List<Cell>();
         // AllCells() excludes holl cells, so holls never move during the shuffle.
-        List<Cell> allCellWith = AllCells();
-
-        foreach (Cell cell in allCellWith)
+        foreach (Cell cell in AllCells())
         {
             if (cell.skill != null && cell.skill.skillType == SkillType.eProps)
             {
@@ -445,7 +442,7 @@ public class Room
                     continue;
                 }
             }
-            tempCells.Add(cell);
+            movableCells.Add(cell);
         }
 
         int tid = 0;
@@ -461,13 +458,13 @@ public class Room
             do
             {
                 fromCell = null;
-                if (tempCells.Count == 0)
+                if (movableCells.Count == 0)
                 {
                     break;
                 }
-                int idx1 = UnityEngine.Random.Range(0, tempCells.Count);
-                fromCell = tempCells[idx1];
-                tempCells.RemoveAt(idx1);
+                int rndIdx = UnityEngine.Random.Range(0, movableCells.Count);
+                fromCell = movableCells[rndIdx];
+                movableCells.RemoveAt(rndIdx);
             } while (fromCell.IsEmpty);
             if (fromCell == null)
             {
@@ -519,11 +516,10 @@ public class Room
     void CloseAllOneByOne(VoidCallFunc voidCallFunc)
     {
         App.Instance.DisableTouch();
-        List<Cell> tempCells = new List<Cell>();
-        var all = AllCells(true);
-        foreach (var c in all)
+        List<Cell> remainingCells = new List<Cell>();
+        foreach (var c in AllCells(true))
         {
-            tempCells.Add(c);
+            remainingCells.Add(c);
             if (c.skill != null)
             {
                 c.skill.enable = false;
@@ -539,16 +535,16 @@ public class Room
         tid = TimerUtil.SetTimeOut(0.2f, (dt) =>
         {
             closeList.Clear();
-            for (int i = tempCells.Count - 1; i >= 0; i--)
+            for (int i = remainingCells.Count - 1; i >= 0; i--)
             {
-                if (Vector2.Distance(tempCells[i].idx, center) >= dst)
+                if (Vector2.Distance(remainingCells[i].idx, center) >= dst)
                 {
-                    closeList.Add(tempCells[i]);
-                    tempCells.RemoveAt(i);
+                    closeList.Add(remainingCells[i]);
+                    remainingCells.RemoveAt(i);
                 }
             }
             dst--;
-            bool isFinished = tempCells.Count == 0;
+            bool isFinished = remainingCells.Count == 0;
             if (isFinished)
             {
                 TimerUtil.RemoveTimeOut(tid);
@@ -585,8 +581,7 @@ public class Room
     /// </summary>
     void OnCloseOneByOneFinished()
     {
-        List<Cell> tempCells = AllCells(true);
-        foreach (Cell cell in tempCells)
+        foreach (Cell cell in AllCells(true))
         {
             cell.Reset();
         }
@@ -594,9 +589,9 @@ public class Room
         foreach (Monstor monstor in monstorList)
         {
             monstor.Enable();
-            int r = UnityEngine.Random.Range(0, notOpenedCells.Count);
-            Cell cell = notOpenedCells[r];
-            notOpenedCells.RemoveAt(r);
+            int rndIdx = UnityEngine.Random.Range(0, notOpenedCells.Count);
+            Cell cell = notOpenedCells[rndIdx];
+            notOpenedCells.RemoveAt(rndIdx);
             cell.monstor = monstor;
         }
 
@@ -605,18 +600,18 @@ public class Room
         foreach (Skill skill in skillList)
         {
             skill.enable = true;
-            int r = UnityEngine.Random.Range(0, notOpenedCells.Count);
-            Cell cell = notOpenedCells[r];
-            notOpenedCells.RemoveAt(r);
+            int rndIdx = UnityEngine.Random.Range(0, notOpenedCells.Count);
+            Cell cell = notOpenedCells[rndIdx];
+            notOpenedCells.RemoveAt(rndIdx);
             cell.skill = skill;
         }
         skillList.Clear();
 
         foreach (Cell holl in hollCells)
         {
-            int r = UnityEngine.Random.Range(0, notOpenedCells.Count);
-            Cell cell = notOpenedCells[r];
-            notOpenedCells.RemoveAt(r);
+            int rndIdx = UnityEngine.Random.Range(0, notOpenedCells.Count);
+            Cell cell = notOpenedCells[rndIdx];
+            notOpenedCells.RemoveAt(rndIdx);
             // The holl moves to a fresh unopened cell, and the cell it sat on during the shuffle
             // is cleared first, so a pick of that same cell keeps the holl.
             holl.IsHoll = false;
@@ -626,9 +621,9 @@ public class Room
 
         // The start block is opened without moving the door, and without checking transport or
         // granting exp.
-        foreach (Vector2Int i in openedCells)
+        foreach (Vector2Int idx in openedCells)
         {
-            Cell cell = GetCell(i);
+            Cell cell = GetCell(idx);
             cell.Reset();
             OpenCellWithNotAutoChangeDoor(cell, false);
         }
@@ -637,9 +632,8 @@ public class Room
         {
             Skill skill = SkillFactory.Create(config.fixedShop);
             // The fixed shop goes on a random start cell, replacing anything already set there.
-            int r = UnityEngine.Random.Range(0, openedCells.Count);
-            var cellIdx = openedCells[r];
-            SetSkill(cellIdx, skill);
+            int rndIdx = UnityEngine.Random.Range(0, openedCells.Count);
+            SetSkill(openedCells[rndIdx], skill);
         }
 
         App.Instance.EnableTouch();
@@ -780,17 +774,17 @@ public class Room
                 // canOpen false.
                 if (cell.IsHoll)
                 {
-                    var arr = GetNBCells4(c);
-                    bool hasOtherOpen = true;
-                    foreach (var cs in arr)
+                    var cNbs = GetNBCells4(c);
+                    bool noOtherOpen = true;
+                    foreach (var nb in cNbs)
                     {
-                        if (cs.isOpened && cs != cell)
+                        if (nb.isOpened && nb != cell)
                         {
-                            hasOtherOpen = false;
+                            noOtherOpen = false;
                             break;
                         }
                     }
-                    if (hasOtherOpen)
+                    if (noOtherOpen)
                     {
                         c.canOpen = false;
                     }
@@ -820,11 +814,12 @@ public class Room
             Story.curStory.hero.AddExp(1, cell);
         }
 
-        // Marks as transport every unopened neighbour region that Test2 shows to be made only of
-        // monsters or 30030 skills, so such cells can be treated as known without opening them.
+        // Marks as transport every unopened neighbour region that CheckMonstorRegion shows to be
+        // made only of monsters or 30030 skills, so such cells can be treated as known without
+        // opening them.
         if (checkTransport)
         {
-            var t1 = System.DateTime.Now;
+            var startTime = System.DateTime.Now;
             List<Cell> opens = new List<Cell>();
             List<Cell> tempOpens = new List<Cell>();
 
@@ -832,17 +827,17 @@ public class Room
             foreach (var c in arr)
             {
                 // Cells already marked transport are skipped as walk starting points but are still
-                // reached as neighbours inside Test2.
+                // reached as neighbours inside CheckMonstorRegion.
                 if (c.isTransport)
                 {
                     continue;
                 }
                 bool ok = true;
-                Test2(c, ref opens, ref tempOpens, ref ok);
+                CheckMonstorRegion(c, ref opens, ref tempOpens, ref ok);
             }
 
-            // opens may hold duplicates from Test2; the isTransport check keeps each cell's find
-            // effect from playing twice.
+            // opens may hold duplicates from CheckMonstorRegion; the isTransport check keeps each
+            // cell's find effect from playing twice.
             foreach (var c in opens)
             {
                 if (!c.isTransport)
@@ -852,11 +847,11 @@ public class Room
                 }
             }
 
-            Debug.Log("step = " + (System.DateTime.Now - t1).Ticks);
+            Debug.Log("step = " + (System.DateTime.Now - startTime).Ticks);
         }
     }
 
-    private void Test1(Cell cell, ref List<Cell> opens)
+    private void CollectOpenedBorderCells(Cell cell, ref List<Cell> opens)
     {
         var arr = GetNBCells4(cell);
         foreach (var cs in arr)
@@ -869,26 +864,26 @@ public class Room
                 }
                 else
                 {
-                    bool m = true;
+                    bool allNbsOpened = true;
                     var arr1 = GetNBCells4(cs);
                     foreach (var c1 in arr1)
                     {
                         if (!c1.isOpened)
                         {
-                            m = false;
+                            allNbsOpened = false;
                             break;
                         }
                     }
-                    if (!m)
+                    if (!allNbsOpened)
                     {
                         opens.Add(cs);
-                        Test1(cs, ref opens);
+                        CollectOpenedBorderCells(cs, ref opens);
                     }
                 }
             }
         }
     }
-    private void Test(Cell cell)
+    private void MarkTransportByNumber(Cell cell)
     {
         if (cell.monstorNum == 0)
         {
@@ -905,7 +900,7 @@ public class Room
             }
         }
 
-        var cs = new List<Cell>();
+        var hiddenCells = new List<Cell>();
         var arr = GetNBCells8(cell);
         int emptyCellNum = 0, monstorNum = 0;
         foreach (var c in arr)
@@ -922,32 +917,32 @@ public class Room
                 else
                 {
                     emptyCellNum++;
-                    cs.Add(c);
+                    hiddenCells.Add(c);
                 }
             }
         }
 
         if (emptyCellNum + monstorNum == cell.monstorNum)
         {
-            foreach (var temp in cs)
+            foreach (var hiddenCell in hiddenCells)
             {
-                temp.isTransport = true;
-                temp.monstorNum = getNb(temp);
-                Test(temp);
+                hiddenCell.isTransport = true;
+                hiddenCell.monstorNum = getNb(hiddenCell);
+                MarkTransportByNumber(hiddenCell);
             }
         }
     }
 
     /// <summary>
-    /// Depth-first walk that clears flag as soon as any reachable unopened, unmarked 8-neighbour is
-    /// not openable or is neither a monster nor a 30030 skill; cells are added to monstors only
-    /// after their own subtree kept flag true.
+    /// Depth-first walk that clears allMonstors as soon as any reachable unopened, unmarked
+    /// 8-neighbour is not openable or is neither a monster nor a 30030 skill; cells are added to
+    /// monstors only after their own subtree kept allMonstors true.
     /// </summary>
-    private void Test2(Cell cell, ref List<Cell> monstors, ref List<Cell> tempMonstors, ref bool flag)
+    private void CheckMonstorRegion(Cell cell, ref List<Cell> monstors, ref List<Cell> tempMonstors, ref bool allMonstors)
     {
-        // Each call starts by setting flag true, so the value a caller sees after a recursive call
-        // reflects only that subtree's walk.
-        flag = true;
+        // Each call starts by setting allMonstors true, so the value a caller sees after a
+        // recursive call reflects only that subtree's walk.
+        allMonstors = true;
 
         var arr = GetNBCells8(cell);
         foreach (var c in arr)
@@ -956,7 +951,7 @@ public class Room
             {
                 if (!c.canOpenReal)
                 {
-                    flag = false;
+                    allMonstors = false;
                     return;
                 }
                 else
@@ -967,14 +962,14 @@ public class Room
                     {
                         if (skill == null)
                         {
-                            flag = false;
+                            allMonstors = false;
                             return;
                         }
                         else
                         {
-                            if (skill.id != 30030)
+                            if (skill.id != CommonUtil.XianjinPropSkill)
                             {
-                                flag = false;
+                                allMonstors = false;
                                 return;
                             }
                         }
@@ -988,12 +983,12 @@ public class Room
                     }
 
                     tempMonstors.Add(c);
-                    Test2(c, ref monstors, ref tempMonstors, ref flag);
+                    CheckMonstorRegion(c, ref monstors, ref tempMonstors, ref allMonstors);
                     // Popping after the call lets the same cell be revisited through a different
                     // path, which can add it to monstors more than once.
                     tempMonstors.Remove(c);
 
-                    if (flag)
+                    if (allMonstors)
                     {
                         monstors.Add(c);
                     }
@@ -1076,7 +1071,7 @@ public class Room
                         {
                             nbMonstorNum++;
                         }
-                        else if (_cells[idxX][idxY].skill != null && !_cells[idxX][idxY].isOpened && _cells[idxX][idxY].skill.id == 30030)
+                        else if (_cells[idxX][idxY].skill != null && !_cells[idxX][idxY].isOpened && _cells[idxX][idxY].skill.id == CommonUtil.XianjinPropSkill)
                         {
                             nbMonstorNum++;
                         }
@@ -1194,7 +1189,7 @@ public class Room
             OpenCell(cell, true);
         }
 
-        var boss = Monstor.Create(1056);
+        var boss = Monstor.Create(CommonUtil.BossMonstorId);
         Story.curStory.hasBoss = true;
         Story.curStory.boosTimes++;
 
@@ -1325,8 +1320,7 @@ public class Room
     public List<Cell> AllCellWith(CellContentType cellContentType = CellContentType.eNone)
     {
         List<Cell> arr = new List<Cell>();
-        var carr = AllCells();
-        foreach (Cell cell in carr)
+        foreach (Cell cell in AllCells())
         {
             if (cell.IsHoll)
             {
@@ -1363,8 +1357,7 @@ public class Room
     public List<Cell> AllCellWithTransport(CellContentType cellContentType = CellContentType.eNone)
     {
         List<Cell> arr = new List<Cell>();
-        var carr = AllCells();
-        foreach (Cell cell in carr)
+        foreach (Cell cell in AllCells())
         {
             if (cell.IsHoll)
             {
@@ -1404,8 +1397,7 @@ public class Room
     public List<Cell> AllCellWithOpened(CellContentType cellContentType = CellContentType.eNone)
     {
         List<Cell> arr = new List<Cell>();
-        var carr = AllCells();
-        foreach (Cell cell in carr)
+        foreach (Cell cell in AllCells())
         {
             if (cell.IsHoll)
             {
@@ -1448,8 +1440,7 @@ public class Room
     public List<Cell> AllCellWithNotOpened(CellContentType cellContentType = CellContentType.eNone)
     {
         List<Cell> arr = new List<Cell>();
-        var carr = AllCells();
-        foreach (Cell cell in carr)
+        foreach (Cell cell in AllCells())
         {
             if (cell.IsHoll)
             {
@@ -1628,7 +1619,7 @@ public class Room
                 skill = cell.skill;
                 if (cell.isOpened && skill != null)
                 {
-                    if (skill.id == 30039 && skill.enable && !cell.disable)
+                    if (skill.id == CommonUtil.FlyShootPropSkill && skill.enable && !cell.disable)
                     {
                         return true;
                     }
@@ -1653,18 +1644,18 @@ public class Room
     {
         get
         {
-            int num = 0;
+            int count = 0;
             for (int x = 0; x < ColCnt; x++)
             {
                 for (int y = 0; y < RowCnt; y++)
                 {
                     if (_cells[x][y].isOpened)
                     {
-                        num++;
+                        count++;
                     }
                 }
             }
-            return num;
+            return count;
         }
     }
 
@@ -1699,15 +1690,15 @@ public class Room
         {
             // The door is only pulled if it is still hidden; an opened or transport-marked door is
             // left where it is.
-            Cell newCell = FindDoorCell();
+            Cell doorCell = FindDoorCell();
 
-            if(newCell == null || newCell.isOpened || newCell.isTransport)
+            if(doorCell == null || doorCell.isOpened || doorCell.isTransport)
             {
                 return;
             }
 
-            cell.skill = newCell.skill;
-            newCell.skill = null;
+            cell.skill = doorCell.skill;
+            doorCell.skill = null;
         }
     }
 
