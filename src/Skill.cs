@@ -283,7 +283,7 @@ public class Skill
         }
         Story.curStory.RoundBegin();
         OnUse(actor);
-        if (id==30023)
+        if (id==CommonUtil.OpenedNextRoomPropSkillId)
         {
             Story.curStory.RoundEnd(false);
         }
@@ -301,7 +301,7 @@ public class Skill
             var eff = EffectFactory.Create(config.effects[idx]);
             eff.position = position;
             eff.Play();
-            return eff as EffectBase;
+            return eff;
         }
         return null;
     }

@@ -33,11 +33,9 @@ public class SkillConfig
 			cfg.effects = ConfigUtil.SplitToStringArry(node.GetAttribute("_Effects"));
 
 
-            string _UseEffects = node.GetAttribute("_UseEffects");
-            cfg.UseEffects = _UseEffects;
+            cfg.UseEffects = node.GetAttribute("_UseEffects");
 
-            string _ObjectiveEffects = node.GetAttribute("_ObjectiveEffects");
-            cfg.TargetEffect = _ObjectiveEffects;
+            cfg.TargetEffect = node.GetAttribute("_ObjectiveEffects");
 
 			// A duplicate Id throws ArgumentException here.
 			table.Add(cfg.id, cfg);

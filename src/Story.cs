@@ -81,8 +81,8 @@ public class Story
     {
         curStory.depth = 1;
         curStory.hero = Hero.Create(heroId);
-        curStory.step.Init = 120;
-        curStory.gold = 0;
+        curStory.step.Init = CommonUtil.InitStep;
+        curStory.gold = CommonUtil.InitGold;
     }
     
     public static void ReStory()
@@ -207,16 +207,16 @@ public class Story
         var action = GetAction();
         while (action != null)
         {
-            ActionResult ret = action.Perform();
+            ActionResult result = action.Perform();
             // A failed action is dropped, as it was already dequeued; later actions wait for the
             // next frame.
-            if (!ret.succeeded) return;
-            if (ret.alternative != null)
+            if (!result.succeeded) return;
+            if (result.alternative != null)
             {
-                action = ret.alternative;
+                action = result.alternative;
                 continue;
             }
-            int cost = ret.cost;
+            int cost = result.cost;
             // Only actions that cost steps spend them and advance hero cooldowns by one.
             if (cost > 0)
             {

@@ -107,8 +107,7 @@ public class TextureAnimator : MonoBehaviour
         // The curve is sampled by progress through the frames. With 10 frames, frame 5 samples t =
         // 0.5. The default flat curve keeps the rate at framerate.
         float t = (float)this.currentFrameIndex / (float)this.frames.Length;
-        float v = curve.Evaluate(t);
-        currentFramerate = v * this.framerate;
+        currentFramerate = curve.Evaluate(t) * this.framerate;
         // A zero rate holds the current frame.
         if (currentFramerate == 0) {
             return;

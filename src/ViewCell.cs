@@ -84,9 +84,9 @@ public class ViewCell : MonoBehaviour
     public void Init()
     {
         // Must run before cell is first read, since the lazy getter looks the cell up by idx.
-        int tmp = this.transform.GetSiblingIndex();
-        idx.x = tmp%7;
-        idx.y = tmp/7;
+        int siblingIndex = this.transform.GetSiblingIndex();
+        idx.x = siblingIndex%Room.ColCnt;
+        idx.y = siblingIndex/Room.ColCnt;
 
         // Clears the shared gesture flags so a press left open by a previous board does not block
         // the first touch.
@@ -386,9 +386,7 @@ public class ViewCell : MonoBehaviour
 
                 // The defence value is computed again for the text, so the shown number is the
                 // second result.
-                int tempDefense = monstor.CacTempDefenceValue();
-                
-                if(tempDefense>0)
+                if(monstor.CacTempDefenceValue()>0)
                 {
                     monstorDefenceText.transform.parent.gameObject.SetActive(true);
                     monstorDefenceText.text = monstor.CacTempDefenceValue().ToString();
@@ -426,7 +424,7 @@ public class ViewCell : MonoBehaviour
                         cd.gameObject.SetActive(true);
                         // This one skill id has its own cooldown art named after its icon with
                         // "_cd"; all others use the cooldown texture kept from Init.
-                        if(skill.id==30011)
+                        if(skill.id==CommonUtil.DunPaiPropSkillId)
                             cd.texture = AssetLoader.GetTexture(skill.config.icon+"_cd");
                         else
                             cd.texture = srcCDTexture;
@@ -459,11 +457,11 @@ public class ViewCell : MonoBehaviour
                             activeSkillTag.SetActive(false);
                             // Any non-hero active skill is cast to PropSkill; a use limit of 0
                             // hides the count, e.g. 2 of 5 left shows "2/5".
-                            var s = skill as PropSkill;
-                            if(s.GetMaxUseCnt()>0)
+                            var propSkill = skill as PropSkill;
+                            if(propSkill.GetMaxUseCnt()>0)
                             {
                                 leftCnt.gameObject.SetActive(true);
-                                leftCnt.text = string.Format("{0}/{1}",s.GetLeftUseCnt(), s.GetMaxUseCnt());
+                                leftCnt.text = string.Format("{0}/{1}",propSkill.GetLeftUseCnt(), propSkill.GetMaxUseCnt());
                             }
                             else
                             {

@@ -70,36 +70,36 @@ public class ViewSkill : MonoBehaviour
         {
             return;
         }
-        Skill s = Story.curStory.hero.GetHeroSkillByIdx(idx);
-        if(s==null)
+        Skill skill = Story.curStory.hero.GetHeroSkillByIdx(idx);
+        if(skill==null)
         {
             Story.curStory.hero.SelectedSkill = null;
             return;
         }
         // A skill on cooldown shows a tip and fails; inactive skills only show their info page.
-        if (s.cd > 0)
+        if (skill.cd > 0)
         {
             AudioManager.PlayEffect("music/UI_UsingFailure");
             CommonUtil.ShowFlyTips(LanguageConfig.Language(70028));
             return;
         }
-        if(!s.IsActive)
+        if(!skill.IsActive)
         {
-            App.Instance.pageSkillInfo.Show(s);
+            App.Instance.pageSkillInfo.Show(skill);
             return;
         }
         // Targeted skills wait for a board tap as the selected skill; others are used at once.
-        if(s.needTarget)
+        if(skill.needTarget)
         {
             if(Story.curStory.hero.SelectedSkill==null)
             {
-                Story.curStory.hero.SelectedSkill = s;
+                Story.curStory.hero.SelectedSkill = skill;
                 AudioManager.PlayEffect("music/UI_PropsDestroy");
             }
         }
         else
         {
-            Story.curStory.SetNextAction(new HeroActionUseSkill(s));
+            Story.curStory.SetNextAction(new HeroActionUseSkill(skill));
         }
         hightLight.SetActive(false);
     }
@@ -133,10 +133,10 @@ public class ViewSkill : MonoBehaviour
         yield return new WaitForSeconds(delay);
         pointDownLongTouchCoroutine = null;
         canClick = false;
-        Skill s = Story.curStory.hero.GetHeroSkillByIdx(idx);
-        if(s!=null)
+        Skill skill = Story.curStory.hero.GetHeroSkillByIdx(idx);
+        if(skill!=null)
         {
-            App.Instance.pageSkillInfo.Show(s);
+            App.Instance.pageSkillInfo.Show(skill);
         }
     }
     
@@ -155,8 +155,8 @@ public class ViewSkill : MonoBehaviour
         // enter index is still kept.
         if(Story.curStory.room.DragSkill!=null)
         {
-            HeroSkill s = Story.curStory.room.DragSkill as HeroSkill;
-            if(s==null)
+            HeroSkill heroSkill = Story.curStory.room.DragSkill as HeroSkill;
+            if(heroSkill==null)
             {
                 return;
             }
@@ -198,8 +198,8 @@ public class ViewSkill : MonoBehaviour
             actived.SetActive(false);
             return;
         }
-        Skill s = Story.curStory.hero.GetHeroSkillByIdx(idx);
-        if(s == null)
+        Skill skill = Story.curStory.hero.GetHeroSkillByIdx(idx);
+        if(skill == null)
         {
             content.gameObject.SetActive(false);
             return;
@@ -207,23 +207,23 @@ public class ViewSkill : MonoBehaviour
         content.transform.localPosition = Vector3.zero;
         content.gameObject.SetActive(true);
         // During cooldown the icon is swapped for the background and the count is shown.
-        if(s.cd>0)
+        if(skill.cd>0)
         {
             content.texture = App.Instance.pageScene.skillBG;
             actived.SetActive(false);
             cdText.gameObject.SetActive(true);
-            cdText.text = s.cd.ToString();
+            cdText.text = skill.cd.ToString();
             animator.enabled = false;
             canvas.overrideSorting = false;
         }
         else
         {
             
-            content.texture = AssetLoader.GetTexture(s.config.icon);
+            content.texture = AssetLoader.GetTexture(skill.config.icon);
             
-            actived.SetActive(s.IsActive);
+            actived.SetActive(skill.IsActive);
             cdText.gameObject.SetActive(false);
-            if (s.IsActive && actived.transform.childCount==0)
+            if (skill.IsActive && actived.transform.childCount==0)
             {
                 var activeTag = EffectFactory.Create("Effect/FX_UI_SkillActivate");
                 activeTag.transform.SetParent(actived.transform);
@@ -231,7 +231,7 @@ public class ViewSkill : MonoBehaviour
                 activeTag.Play(true);
             }
             // The animator runs only for the selected skill, which makes it stand out.
-            if(Story.curStory.hero.SelectedSkill == s)
+            if(Story.curStory.hero.SelectedSkill == skill)
             {
                 animator.enabled = true;
             }
